@@ -1,0 +1,113 @@
+using UnityEngine;
+using System.Collections;
+using UnityEngine.SceneManagement;
+using System;
+
+[ExecuteInEditMode]
+public class GameController : MonoBehaviour
+{
+    public int loadWaitSeconds;
+    [Range(0, 3)]
+    public int UnlockTo;
+    // Update is called once per frame
+    void Update()
+    {
+
+    }
+
+    public void LoadScreen()
+    {
+        // Enables one child at random as the loading screen. Random.Next has an exclusive upper
+        // bound, so every child can be picked.
+        transform.GetChild(new System.Random().Next(0, transform.childCount)).gameObject.SetActive(true);
+
+        // stop playing music in game
+        AudioPlayer.instance.StopBackgroundMusic();
+
+    }
+
+    public void LoadScene(string sceneName)
+    {
+
+        // Requires a parent; throws when the object has none.
+        if (this.transform.parent.name == "WorldPrefab")
+        {
+            WorldManager wm = GameObject.Find("WorldManager").GetComponent<WorldManager>();
+            wm.PrepareSceneForTransition();
+        }
+
+        LoadScreen();
+        StartCoroutine(loadScene(sceneName, loadWaitSeconds));
+    }
+
+    public void LoadScene(int sceneInt)
+    {
+        int level = 1;
+        // Splits a flat scene number into a level and a stage of 1 to 3: 7 gives level 3, stage 1;
+        // 3 gives level 1, stage 3.
+        while (sceneInt > 3)
+        {
+            level++;
+            sceneInt -= 3;
+        }
+
+        SaveScript.AMD.SetLevel(level, sceneInt);
+
+
+        LoadScreen();
+        // Loads the scene whose build index equals the level, not the flat number.
+        StartCoroutine(loadScene(level));
+    }
+
+    IEnumerator loadScene(string sceneName, int waitTime)
+    {
+        // Uses the field rather than waitTime, so the 0 passed by RestartLevel does not skip the
+        // wait.
+        yield return new WaitForSeconds(loadWaitSeconds);
+        SceneManager.LoadSceneAsync(sceneName);
+    }
+
+    IEnumerator loadScene(int sceneNum)
+    {
+        yield return new WaitForSeconds(loadWaitSeconds);
+        SceneManager.LoadSceneAsync(sceneNum);
+    }
+
+    public void PauseGame()
+    {
+        // At a time scale of 0, WaitForSeconds coroutines and deltaTime-based motion stop.
+        Time.timeScale = 0;
+    }
+
+    public void ResumeGame()
+    {
+        Time.timeScale = 1;
+    }
+
+    public void RestartLevel()
+    {
+        string activeSceneName = SceneManager.GetActiveScene().name;
+        StartCoroutine(loadScene(activeSceneName, 0));
+    }
+
+    public void RestartSave()
+    {
+        SaveScript.AMD.NewGame();
+        SaveScript.Save();
+    }
+
+    public void UnlockAll()
+    {
+        // Sets each level's entry to UnlockTo, which is limited to the range 0 to 3.
+        SaveScript.AMD.HighestCompletedLevel = 9;
+        for (int i = 0; i < SaveScript.AMD.Levels.Length; i++)
+            SaveScript.AMD.Levels[i] = UnlockTo;
+
+        SaveScript.Save();
+    }
+
+    public void QuitGame()
+    {
+        Application.Quit();
+    }
+}

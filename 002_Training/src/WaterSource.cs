@@ -1,0 +1,4 @@
+using UnityEngine;
+
+public enum EnemyTypes { Mole, Fungus, Corruption };
+public enum ResourceTypes { Water, Protect, BreakRock, Persistent };
