@@ -57,7 +57,7 @@ public static class GameUtilities
         return new Vector3(0f, 0f, angle);
     }
 
-    public static Vector3 RoundVec(Vector3 input)
+    public static Vector3 RoundVec(this Vector3 input)
     {
         return new Vector3
         {
