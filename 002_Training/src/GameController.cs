@@ -61,9 +61,7 @@ public class GameController : MonoBehaviour
 
     IEnumerator loadScene(string sceneName, int waitTime)
     {
-        // Uses the field rather than waitTime, so the 0 passed by RestartLevel does not skip the
-        // wait.
-        yield return new WaitForSeconds(loadWaitSeconds);
+        yield return new WaitForSeconds(waitTime);
         SceneManager.LoadSceneAsync(sceneName);
     }
 

@@ -45,6 +45,7 @@ public class GrowHeight : MonoBehaviour
         winScreen = GameObject.Find("WinFailScreensCanvas").transform.GetChild(1).GetComponent<WinScreen>();
 
         goals = GameUtilities.GetGoalsUIs();
+        foreach (GoalsUI goalsUI in goals) { goalsUI.SetTierCosts(this); }
 
         nextLevelButton.GetComponent<Image>().enabled = false;
         readyForNextLevel = false;

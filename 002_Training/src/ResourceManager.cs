@@ -98,6 +98,7 @@ public class ResourceManager : MonoBehaviour
         glowEffects = GetComponentsInChildren<ParticleSystem>();
 
         GetComponent<TurnController>().EndWorldPhase.AddListener(EndWorldPhase);
+        GetComponent<TurnController>().StartWorldPhase.AddListener(HandlePlay);
     }
 
     public void AddResource(Resource resource, RootPath root)

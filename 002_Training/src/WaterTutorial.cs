@@ -74,8 +74,7 @@ public class WaterTutorial : AbstractTutorial
 			"Congratulations! You got the silver medal and can now go to the next level by tapping the fairy or go for the GOLD!"
 		};
 
-		// Nine entries against ten prompts, so prompt 9 has no matching flag here.
-		promptEnabled = new bool[] { true, true, true, true, true, true, true, true, true };
+		promptEnabled = new bool[] { true, true, true, true, true, true, true, true, true, true };
 
 		if (mobileDevice)
 		{
