@@ -1,0 +1,198 @@
+using System;
+using System.Collections;
+using System.Globalization;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+// The typed commands: each runs frames or inputs on the stand-in and returns the line it prints.
+public static class Commands
+{
+    const string Help = "commands: frames N, wait S, press X Y, move X Y, release, drag X1 Y1 X2 Y2, tap X Y, rclick X Y, key NAME [S], scroll D, button NAME, toggle NAME, slider NAME V, state";
+
+    public static string Run(string line)
+    {
+        var a = line.Trim().Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
+        if (a.Length == 0)
+            return "";
+        try
+        {
+            return Do(a[0].ToLowerInvariant(), a);
+        }
+        catch (FormatException)
+        {
+            return "bad number in: " + line.Trim();
+        }
+        catch (IndexOutOfRangeException)
+        {
+            return "missing argument in: " + line.Trim() + " (" + Help + ")";
+        }
+        catch (Exception e)
+        {
+            return "error: " + e.GetType().Name + ": " + e.Message;
+        }
+    }
+
+    static string Do(string cmd, string[] a)
+    {
+        switch (cmd)
+        {
+            case "frames": Host.Step(int.Parse(a[1])); return "ran " + a[1] + " frames";
+            case "wait": Host.RunSeconds(F(a[1])); return "waited " + a[1] + " s";
+            case "press": Mouse(0, a, true); return "pressed at " + a[1] + " " + a[2];
+            case "move": Mouse(-1, a, true); return "moved to " + a[1] + " " + a[2];
+            case "release": Host.SetMouseButton(0, false); Host.Step(1); return "released";
+            case "tap": Mouse(0, a, true); Mouse(0, a, false); return "tapped " + a[1] + " " + a[2];
+            case "rclick": Mouse(1, a, true); Mouse(1, a, false); return "right-clicked " + a[1] + " " + a[2];
+            case "drag":
+                Mouse(0, a, true);
+                for (int i = 1; i <= 10; i++)
+                    Mouse(-1, new[] { "", Lerp(a[1], a[3], i), Lerp(a[2], a[4], i) }, true);
+                Host.SetMouseButton(0, false);
+                Host.Step(1);
+                return "dragged " + a[1] + " " + a[2] + " to " + a[3] + " " + a[4];
+            case "key":
+                KeyCode key;
+                if (!Enum.TryParse(a[1], true, out key))
+                    return "no key named " + a[1];
+                Host.SetKey(key, true);
+                if (a.Length > 2) Host.RunSeconds(F(a[2])); else Host.Step(1);
+                Host.SetKey(key, false);
+                Host.Step(1);
+                return "pressed key " + key;
+            case "scroll":
+                Host.SetAxis("Mouse ScrollWheel", F(a[1]));
+                Host.Step(1);
+                Host.SetAxis("Mouse ScrollWheel", 0);
+                return "scrolled " + a[1];
+            case "button":
+                var b = Find<Button>(a[1]);
+                if (b == null || !b.interactable)
+                    return "no active, interactable button " + a[1];
+                b.onClick.Invoke();
+                Host.Step(1);
+                return "clicked " + a[1];
+            case "toggle":
+                var t = Find<Toggle>(a[1]);
+                if (t == null)
+                    return "no active toggle " + a[1];
+                t.isOn = !t.isOn;
+                Host.Step(1);
+                return "toggled " + a[1] + " " + (t.isOn ? "on" : "off");
+            case "slider":
+                var s = Find<Slider>(a[1]);
+                if (s == null)
+                    return "no active slider " + a[1];
+                s.value = F(a[2]);
+                Host.Step(1);
+                return "slider " + a[1] + " = " + s.value;
+            case "state": return State();
+            case "help": return Help;
+        }
+        return "unknown command " + cmd + " (" + Help + ")";
+    }
+
+    static float F(string s) { return float.Parse(s, CultureInfo.InvariantCulture); }
+
+    static string Lerp(string x, string y, int i) { return (F(x) + (F(y) - F(x)) * i / 10f).ToString(CultureInfo.InvariantCulture); }
+
+    // Puts the pointer at the world point a[1], a[2] (through the main camera), sets the button (-1: none) and runs a frame.
+    static void Mouse(int button, string[] a, bool held)
+    {
+        Host.SetMouse(Camera.main.WorldToScreenPoint(new Vector3(F(a[1]), F(a[2]), 0)));
+        if (button >= 0)
+            Host.SetMouseButton(button, held);
+        Host.Step(1);
+    }
+
+    static T Find<T>(string name) where T : Behaviour
+    {
+        var go = GameObject.Find(name);
+        var c = go == null ? null : go.GetComponent<T>();
+        return c != null && c.enabled ? c : null;
+    }
+
+    static object Field(object o, string name)
+    {
+        return o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
+    }
+
+    static string Safe(Func<object> f)
+    {
+        try { return Convert.ToString(f(), CultureInfo.InvariantCulture); } catch { return "?"; }
+    }
+
+    static string P(Vector3 v) { return string.Format(CultureInfo.InvariantCulture, "({0:0.##}, {1:0.##})", v.x, v.y); }
+
+    static string State()
+    {
+        var o = new StringBuilder();
+        Action<string> L = s => o.AppendLine(s);
+        var cam = Camera.main;
+        L("scene " + SceneManager.GetActiveScene().name + ", frame " + Host.Frame + ", time scale " + Time.timeScale);
+        if (cam != null)
+            L("camera at " + P(cam.transform.position) + " size " + Safe(() => cam.orthographicSize) + " angle " + Safe(() => cam.transform.eulerAngles.z));
+        L("controls locked " + GameUtilities.GameControlsLocked);
+        var fly = UnityEngine.Object.FindObjectOfType<MainMenuFlycam>();
+        if (fly != null)
+        {
+            var ws = GameObject.Find("WorldSelect");
+            L("menu mount " + fly.CurrentMountNo + ", levels: " + string.Join(", ", ws.GetComponentsInChildren<LevelSelectButton>().Select(l => l.name + Safe(() => l.World.GetComponent<Animator>().GetBool("complete") ? " complete" : l.World.GetComponent<Animator>().GetBool("unlocked") ? " open" : " locked") + (l.LevelBox.activeSelf ? " selected" : ""))));
+            L("faeries shown per world: " + string.Join(", ", ws.GetComponentsInChildren<MMfaeries>().Select(m => Enumerable.Range(0, m.transform.childCount).Count(i => m.transform.GetChild(i).gameObject.activeSelf))));
+            var title = GameObject.Find("Title");
+            L("menu panels: title " + (title != null && !title.GetComponent<Animator>().GetBool("Off") ? "shown" : "off") + string.Concat(new[] { "Credits", "Thanks", "ResetWarning" }.Where(n => GameObject.Find(n) != null).Select(n => ", " + n + " shown")));
+        }
+        var tc = UnityEngine.Object.FindObjectOfType<TurnController>();
+        if (tc != null)
+            L("turn " + tc.TurnNumber + ", world phase " + TurnController.WorldPhase);
+        var rm = UnityEngine.Object.FindObjectOfType<ResourceManager>();
+        if (rm != null)
+        {
+            L("water tokens " + rm.waterTokens + ", preview distance " + Safe(() => rm.previewDistRemaining) + " (" + Safe(() => rm.previewWaterTokensRemaining) + " tokens), protected " + rm.isProtected + ", rock smash turns " + rm.BreakRocksCountDown);
+            L("collected " + Safe(() => string.Join(", ", ((IEnumerable)Field(rm, "activeResources")).Cast<Resource>().Select(r => r.name + " " + r.Type + " " + r.SizeOfResource))));
+        }
+        var gauge = UnityEngine.Object.FindObjectOfType<ButtonGauge>();
+        if (gauge != null)
+            L("gauge text '" + Safe(() => gauge.NumberTokens.text) + "', play button " + Safe(() => gauge.PlayButton.gameObject.activeInHierarchy) + ", grow button " + Safe(() => gauge.GrowButton.gameObject.activeInHierarchy));
+        var gh = UnityEngine.Object.FindObjectOfType<GrowHeight>();
+        if (gh != null)
+            L("tree tier " + gh.currTierIndex + ", next cost " + Safe(() => gh.CostToNextTier) + ", next-level button " + Safe(() => gh.nextLevelButton.GetComponent<Image>().enabled));
+        var rs = UnityEngine.Object.FindObjectOfType<RootSystem>();
+        if (rs != null)
+        {
+            foreach (RootPath r in ((IEnumerable)Field(rs, "roots")).Cast<RootPath>().Where(r => r != null))
+            {
+                var pts = r.GetRootPoints();
+                L("root " + r.name + ": " + pts.Length + " points, tip " + P(pts[pts.Length - 1]) + (r.IsFrozen ? ", frozen" : "") + ((bool)Field(r, "growing") ? ", growing" : "") + (r.HasPlannedBranch ? ", planned branch" : "") + ", drawn path " + r.pathPoints.Count);
+            }
+            L("planned branches " + Safe(() => ((ICollection)Field(rs, "plannedBranches")).Count) + ", hold to branch " + rs.HoldToBranch);
+        }
+        var screens = GameObject.Find("WinFailScreensCanvas");
+        if (screens != null)
+        {
+            var win = screens.transform.GetChild(1);
+            var lose = screens.transform.GetChild(2);
+            L("win screen " + (win.gameObject.activeSelf ? "shown: " + Safe(() => win.GetComponent<WinScreenText>().TextBox.text) : "hidden"));
+            L("fail screen " + (lose.gameObject.activeSelf ? "shown: " + Safe(() => lose.GetComponent<LoseScreenText>().TextBox.text) : "hidden"));
+        }
+        var gm = GameObject.Find("GameManager");
+        if (gm != null)
+            L("game manager screens shown: " + string.Join(", ", Enumerable.Range(0, gm.transform.childCount).Select(i => gm.transform.GetChild(i).gameObject).Where(g => g.activeSelf).Select(g => g.name)));
+        var tb = UnityEngine.Object.FindObjectOfType<TextboxPopup>();
+        if (tb != null)
+            L("tutorial '" + Safe(() => tb.transform.GetChild(0).GetComponent<Text>().text) + "'" + (tb.IsMinimized ? ", minimised" : ""));
+        var save = SaveScript.AMD;
+        L("save: levels [" + string.Join(",", save.Levels) + "], highest completed " + save.HighestCompletedLevel + ", world " + save.WhichWorld + " level " + save.WhichLevel + ", last menu " + save.LastMenuOpen + ", tokens " + save.NoOfTokens + ", tier " + save.GetCurrentTierOfLevel());
+        L("settings: master " + PlayerPrefs.GetFloat("MasterVol") + " dB, music " + PlayerPrefs.GetFloat("MusicVol") + " dB, sfx " + PlayerPrefs.GetFloat("SFXVol") + " dB, hand " + PlayerPrefs.GetInt("WhatHand") + ", vibration " + VibrateDevice.enableVibration);
+        var names = new[] { typeof(AudioPlayer.InGameSFX), typeof(AudioPlayer.BackgroundMusic), typeof(AudioPlayer.Ambience), typeof(AudioPlayer.MenuSFX) }.SelectMany(Enum.GetNames).ToArray();
+        if (AudioPlayer.instance != null)
+        {
+            var src = AudioPlayer.instance.GetComponents<AudioSource>();
+            o.Append("playing: " + string.Join(", ", Enumerable.Range(0, Math.Min(src.Length, names.Length)).Where(i => src[i].isPlaying).Select(i => names[i])));
+        }
+        return o.ToString().TrimEnd();
+    }
+}

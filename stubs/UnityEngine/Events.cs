@@ -1,0 +1,68 @@
+// Stand-in for the Unity engine, which is not rebuilt here: UnityEvent and UnityAction.
+// For Instantiate: internal UnityEventBase CopyRemapped(Func<object, object> remap) — copy of the event (same type) whose listeners bound to an object are rebound to remap(target).
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine.Events
+{
+    public delegate void UnityAction();
+    public delegate void UnityAction<T0>(T0 arg0);
+    public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
+
+    [Serializable]
+    public abstract class UnityEventBase
+    {
+        List<Delegate> calls = new List<Delegate>();
+
+        protected void AddCall(Delegate d)
+        {
+            if (d != null) calls.AddRange(d.GetInvocationList());
+        }
+
+        protected void RemoveCall(Delegate d)
+        {
+            if (d == null) return;
+            foreach (Delegate one in d.GetInvocationList()) calls.RemoveAll(c => c.Equals(one));
+        }
+
+        protected Delegate[] Calls => calls.ToArray();
+        public int ListenerCount => calls.Count;
+        public void RemoveAllListeners() { calls.Clear(); }
+
+        internal UnityEventBase CopyRemapped(Func<object, object> remap)
+        {
+            UnityEventBase copy = (UnityEventBase)MemberwiseClone();
+            copy.calls = new List<Delegate>();
+            foreach (Delegate d in calls)
+            {
+                object t = d.Target == null ? null : remap(d.Target);
+                copy.calls.Add(t != null && !ReferenceEquals(t, d.Target) ? Delegate.CreateDelegate(d.GetType(), t, d.Method) : d);
+            }
+            return copy;
+        }
+    }
+
+    [Serializable]
+    public class UnityEvent : UnityEventBase
+    {
+        public void AddListener(UnityAction call) { AddCall(call); }
+        public void RemoveListener(UnityAction call) { RemoveCall(call); }
+        public void Invoke() { foreach (UnityAction a in Calls) a(); }
+    }
+
+    [Serializable]
+    public class UnityEvent<T0> : UnityEventBase
+    {
+        public void AddListener(UnityAction<T0> call) { AddCall(call); }
+        public void RemoveListener(UnityAction<T0> call) { RemoveCall(call); }
+        public void Invoke(T0 arg0) { foreach (UnityAction<T0> a in Calls) a(arg0); }
+    }
+
+    [Serializable]
+    public class UnityEvent<T0, T1> : UnityEventBase
+    {
+        public void AddListener(UnityAction<T0, T1> call) { AddCall(call); }
+        public void RemoveListener(UnityAction<T0, T1> call) { RemoveCall(call); }
+        public void Invoke(T0 arg0, T1 arg1) { foreach (UnityAction<T0, T1> a in Calls) a(arg0, arg1); }
+    }
+}
