@@ -71,7 +71,7 @@ public static class Commands
             case "button":
                 var b = Find<Button>(a[1]);
                 if (b == null || !b.interactable)
-                    return "no active, interactable button " + a[1];
+                    return (b == null ? "no active, enabled button " : "button not interactable: ") + a[1];
                 b.onClick.Invoke();
                 Host.Step(1);
                 return "clicked " + a[1];
@@ -187,6 +187,9 @@ public static class Commands
         var save = SaveScript.AMD;
         L("save: levels [" + string.Join(",", save.Levels) + "], highest completed " + save.HighestCompletedLevel + ", world " + save.WhichWorld + " level " + save.WhichLevel + ", last menu " + save.LastMenuOpen + ", tokens " + save.NoOfTokens + ", tier " + save.GetCurrentTierOfLevel());
         L("settings: master " + PlayerPrefs.GetFloat("MasterVol") + " dB, music " + PlayerPrefs.GetFloat("MusicVol") + " dB, sfx " + PlayerPrefs.GetFloat("SFXVol") + " dB, hand " + PlayerPrefs.GetInt("WhatHand") + ", vibration " + VibrateDevice.enableVibration);
+        var sc = UnityEngine.Object.FindObjectOfType<SoundControl>();
+        if (sc != null)
+            L("mixer " + string.Join(", ", new[] { "MasterVol", "MusicVol", "SoundFXVol" }.Select(n => { float v; return n + " " + (sc.MasterMixer.GetFloat(n, out v) ? v.ToString() : "unset"); })) + "; sliders master " + sc.MasterSlide.value + " music " + sc.MusicSlide.value + " sfx " + sc.SFXSlide.value + "; muted master " + sc.MasterTog.isOn + " music " + sc.MusicTog.isOn + " sfx " + sc.SFXTog.isOn);
         var names = new[] { typeof(AudioPlayer.InGameSFX), typeof(AudioPlayer.BackgroundMusic), typeof(AudioPlayer.Ambience), typeof(AudioPlayer.MenuSFX) }.SelectMany(Enum.GetNames).ToArray();
         if (AudioPlayer.instance != null)
         {

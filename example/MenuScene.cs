@@ -114,8 +114,7 @@ public static class MenuScene
         var level = Make.Obj<LevelSelectButton>("Level" + l, world, 10 * l - 20, 0);
         level.SpeedFactor = 0.1f;
         var globe = Make.Obj<Animator>("World", level.transform);
-        var select = Make.Obj("SelectHolder", globe.transform);
-        Make.Obj<Button>("Select" + w + "-" + l, select.transform);
+        Make.Obj<Button>("Select" + w + "-" + l, globe.transform);
         Make.Obj<SpriteRenderer>("Globe", globe.transform).sprite = Make.Sprite("Globe" + w);
         Make.Obj<Animator>("Tree", globe.transform);
         level.LevelBox = Make.Obj("LevelBox", level.transform, 0, -4);

@@ -18,9 +18,9 @@ public static class WorldScene
         // Level layout, level-local (level 1 is world space: centre (0,0), up away from the centre;
         // levels 2 and 3 are the same turned -120° and -240° about the centre). Colliders are circles.
         //   TreeSystem = first root tip (0, 9); tree sprites (0, 10.3); camera dock (0, 7) size 5
-        //   Water1 size 3 (0, 8.35)  Water2 size 2 (0, 7.3)  Water3 size 1 (0, 6.4)  Water4 size 3 (0, 3.6); r 0.35
-        //     (the first free 0.3 step down from the tip touches Water1)
-        //   RockSmashPowerup (0, 5.6) r 0.3; BreakableRock (0, 4.7) r 0.45; Rock, unbreakable (1.3, 7.6) r 0.45
+        //   Water1 size 3 (0, 8.45)  Water2 size 2 (0, 7.3)  Water3 size 1 (0, 6.4)  Water4 size 3 (0, 3.6); r 0.35
+        //     (any first step down from the tip touches Water1: the first path point is free)
+        //   RockSmashPowerup (0, 5.6) r 0.3; BreakableRock (0, 4.7) r 0.45; Rock, unbreakable (1.3, 5.6) r 0.45
         //   ProtectPowerup (-1.2, 7.6) r 0.3; Instadeath (-2.5, 7.6) r 0.35; Fungus (-2.5, 5.2) r 0.4; Corruption (-2.5, 3.6) r 0.4
         //   Mole r 0.3 on MolePath: 9 points (2.8, 8.5) down to (2.8, 4.5), 0.5 apart; starts at the top, 5 points a turn
         //   Faeries walk in to (-1.2, 9.8), (1.2, 9.8), (-2, 10.1)
@@ -246,7 +246,7 @@ public static class WorldScene
         }
 
         var water = Make.Obj("WaterFolder", t).transform;
-        Res("Water1", water, 0, 8.35f, ResourceTypes.Water, 3, 0.35f);
+        Res("Water1", water, 0, 8.45f, ResourceTypes.Water, 3, 0.35f);
         Res("Water2", water, 0, 7.3f, ResourceTypes.Water, 2, 0.35f);
         Res("Water3", water, 0, 6.4f, ResourceTypes.Water, 1, 0.35f);
         Res("Water4", water, 0, 3.6f, ResourceTypes.Water, 3, 0.35f);
@@ -260,7 +260,7 @@ public static class WorldScene
         swap.RockType = (RockBiomeSwapper.rockVariations)(world - 1);
         swap.TundraVersion = tundraRock;
         swap.DesertVersion = desertRock;
-        Circle("Rock", rocks, 1.3f, 7.6f, 0.45f).layer = 9;
+        Circle("Rock", rocks, 1.3f, 5.6f, 0.45f).layer = 9;
         var powerups = Make.Obj("Powerups", t).transform;
         Res("RockSmashPowerup", powerups, 0, 5.6f, ResourceTypes.BreakRock, 1, 0.3f).gameObject.AddComponent<RockSmashShine>();
         Res("ProtectPowerup", powerups, -1.2f, 7.6f, ResourceTypes.Protect, 1, 0.3f);
@@ -280,7 +280,7 @@ public static class WorldScene
         mole.gameObject.AddComponent<MovingObject>().Path = Path("MolePath", enemies, true, pts);
         var fungus = Foe<RootKiller>("Fungus", enemies, -2.5f, 5.2f, 0.4f);
         fungus.EnemyType = Enemy.EnemyTypes.Fungus;
-        fungus.NotificationColor = Color.magenta;
+        fungus.NotificationColor = new Color(0.6f, 0, 0.6f);
         fungus.GrowthRate = new Vector2(0.15f, 0.15f);
         fungus.MaxSize = new Vector2(2, 2);
         Spr(Make.Obj("FungusShadow", fungus.transform));

@@ -547,6 +547,9 @@ public class RootPath : MonoBehaviour {
                 heir.pathPoints.Add(particle);
             }
             pathPoints.Clear();
+            heir.speed = speed;
+            heir.pathDistanceDrawn = pathDistanceDrawn;
+            pathDistanceDrawn = 0;
             RootsRootSystem.RegisterRootGrowthFinished(this);
             RootsRootSystem.RegisterGrowingRoot(heir);
         }

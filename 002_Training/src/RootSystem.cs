@@ -144,6 +144,11 @@ public class RootSystem : MonoBehaviour
         {
             return null;
         }
+        // Roots sit beside the tree system, so their heading is in its parent's frame.
+        if (transform.parent != null)
+        {
+            direction = Quaternion.Inverse(transform.parent.rotation) * direction;
+        }
         direction.z = 0;
         RootPath branch = newRoot(splitPos, direction == Vector3.zero ? Vector3.down : direction);
         branch.SetUpNewInstance(this, resourceManager);
@@ -175,7 +180,7 @@ public class RootSystem : MonoBehaviour
             return;
         }
         bool wasTrunk = old.IsFrozen;
-        RootPath heir = newRoot(old.transform.position, old.transform.up);
+        RootPath heir = newRoot(old.transform.position, old.transform.localRotation * Vector3.up);
         heir.SetUpNewInstance(this, resourceManager);
         heir.SetRootPoints(old.SplitRootAtPosition(branch.SplitPos));
         old.TransferData(heir, branch.SplitCollider);
@@ -203,10 +208,10 @@ public class RootSystem : MonoBehaviour
         branch.NewRootBranch.PlannedBranch = null;
     }
 
-    private RootPath newRoot(Vector3 position, Vector3 direction)
+    private RootPath newRoot(Vector3 position, Vector3 localDirection)
     {
         RootPath root = Instantiate(RootPrefab, position, Quaternion.identity, transform.parent).GetComponent<RootPath>();
-        root.UpdateGrowthDirection(direction);
+        root.UpdateGrowthDirection(localDirection);
         root.SetRootTipParticleEnabled(tipParticlesShown);
         roots.Add(root);
         return root;

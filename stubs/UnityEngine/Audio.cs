@@ -3,10 +3,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public class AudioClip : Object
-    {
-        public float length;
-    }
+    public class AudioClip : Object { }
 
     // isPlaying is true from Play until Stop; there is no clock.
     public class AudioSource : Behaviour
@@ -19,7 +16,6 @@ namespace UnityEngine
         public void Play() { isPlaying = true; PlayCount++; }
         public void Stop() { isPlaying = false; }
         public void Pause() { isPlaying = false; }
-        public void UnPause() { isPlaying = true; }
         public void PlayOneShot(AudioClip clip, float volumeScale = 1) { PlayCount++; }
     }
 }
@@ -32,6 +28,5 @@ namespace UnityEngine.Audio
         Dictionary<string, float> Values => values ??= new Dictionary<string, float>();
         public bool SetFloat(string name, float value) { Values[name] = value; return true; }
         public bool GetFloat(string name, out float value) => Values.TryGetValue(name, out value);
-        public bool ClearFloat(string name) => Values.Remove(name);
     }
 }

@@ -25,7 +25,7 @@ namespace UnityEngine.Events
             foreach (Delegate one in d.GetInvocationList()) calls.RemoveAll(c => c.Equals(one));
         }
 
-        protected Delegate[] Calls => calls.ToArray();
+        protected Delegate[] Calls => calls.FindAll(c => !(c.Target is Object o) || o != null).ToArray();
         public int ListenerCount => calls.Count;
         public void RemoveAllListeners() { calls.Clear(); }
 

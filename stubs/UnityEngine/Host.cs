@@ -32,7 +32,7 @@ namespace UnityEngine
         static bool building;
         static readonly List<(Object obj, float due)> doomed = new List<(Object, float)>();
         static readonly List<Coroutine> routines = new List<Coroutine>();
-        static readonly Dictionary<(Type, string), MethodInfo[]> handlers = new Dictionary<(Type, string), MethodInfo[]>();
+        static readonly Dictionary<(Type, string), (MethodInfo, Type[])[]> handlers = new Dictionary<(Type, string), (MethodInfo, Type[])[]>();
         static readonly Assembly Mine = typeof(Host).Assembly;
         static HashSet<long> touching = new HashSet<long>();
         static GameObject pressed;
@@ -68,7 +68,7 @@ namespace UnityEngine
         public static GameObject CreatePrefab(string name) => new GameObject(name) { template = true };
 
         public static void Step(int frames = 1) { for (int i = 0; i < frames; i++) RunFrame(); }
-        public static void RunSeconds(float seconds) { for (float t = FrameTime / 2; t < seconds; t += FrameTime) RunFrame(); }
+        public static void RunSeconds(float seconds) => Step((int)Math.Ceiling(seconds / FrameTime - 1e-4));
         public static void SetMouse(Vector3 screenPos) => Input.mouse = screenPos;
         public static void SetMouseButton(int button, bool held) => Input.Set(KeyCode.Mouse0 + button, held);
         public static void SetKey(KeyCode key, bool held) => Input.Set(key, held);
@@ -106,7 +106,7 @@ namespace UnityEngine
             routines.RemoveAll(c => c.done);
             for (var due = Due(); due.Count > 0; due = Due())
             {
-                doomed.RemoveAll(d => due.Contains(d));
+                doomed.RemoveAll(d => d.due <= Time.time);
                 due.ForEach(d => DestroyNow(d.obj));
             }
             Compact();
@@ -177,17 +177,18 @@ namespace UnityEngine
         internal static object Call(MonoBehaviour mb, string method, object arg = null)
         {
             Type type = mb.GetType();
-            if (!handlers.TryGetValue((type, method), out MethodInfo[] ms))
+            if (!handlers.TryGetValue((type, method), out var ms))
             {
-                var list = new List<MethodInfo>();
+                var list = new List<(MethodInfo, Type[])>();
                 for (Type t = type; t != typeof(MonoBehaviour); t = t.BaseType)
-                    list.AddRange(t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly).Where(m => m.Name == method));
+                    list.AddRange(t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
+                        .Where(m => m.Name == method).Select(m => (m, m.GetParameters().Select(p => p.ParameterType).ToArray())));
                 handlers[(type, method)] = ms = list.ToArray();
             }
-            MethodInfo h = ms.FirstOrDefault(m => m.GetParameters().Length == 1 && (arg == null ? !m.GetParameters()[0].ParameterType.IsValueType : m.GetParameters()[0].ParameterType.IsInstanceOfType(arg)))
-                ?? ms.FirstOrDefault(m => m.GetParameters().Length == 0);
+            var (h, ps) = ms.FirstOrDefault(m => m.Item2.Length == 1 && (arg == null ? !m.Item2[0].IsValueType : m.Item2[0].IsInstanceOfType(arg)));
+            if (h == null) (h, ps) = ms.FirstOrDefault(m => m.Item2.Length == 0);
             if (h == null) return null;
-            try { return h.Invoke(mb, BindingFlags.DoNotWrapExceptions, null, h.GetParameters().Length == 0 ? null : new[] { arg }, null); }
+            try { return h.Invoke(mb, BindingFlags.DoNotWrapExceptions, null, ps.Length == 0 ? null : new[] { arg }, null); }
             catch (Exception e) { Report(e); return null; }
         }
         static void Report(Exception e)
@@ -229,8 +230,8 @@ namespace UnityEngine
         internal static void DestroyNow(Object o)
         {
             if (o.destroyed) return;
-            if (o is GameObject g) { Kill(g); g.transform.par?.kids.Remove(g.transform); }
-            else if (o is Component c) { if (!(c is Transform)) { Kill(c); c.go.comps.Remove(c); } }
+            if (o is GameObject g) { Kill(g); g.transform.par?.kids.RemoveAll(k => ReferenceEquals(k, g.transform)); }
+            else if (o is Component c) { if (!(c is Transform)) { Kill(c); c.go.comps.RemoveAll(k => ReferenceEquals(k, c)); } }
             else o.destroyed = true;
         }
         static void Kill(GameObject g)

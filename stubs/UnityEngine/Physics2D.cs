@@ -49,7 +49,7 @@ namespace UnityEngine
 
     public class BoxCollider2D : Collider2D
     {
-        public Vector2 size { get; set; } = Vector2.one;
+        public Vector2 size { get; set; } = new Vector2(1, 1);
         internal override Vector2[] Shape(out float r)
         {
             float x = size.x / 2, y = size.y / 2;
@@ -95,18 +95,18 @@ namespace UnityEngine
             {
                 // Distance from the moving centre to the collider is convex along the path: find its minimum, then the first entry before it.
                 float F(float s) => c.Distance(o + d * s) - radius;
-                float lo = 0, hi = Math.Max(0, length);
-                for (int i = 0; i < 60; i++)
+                float lo = 0, hi = Math.Max(0, length), inside = F(0) <= 0 ? 0 : F(hi) <= 0 ? hi : -1;
+                for (int i = 0; i < 60 && inside < 0; i++)
                 {
-                    float m1 = lo + (hi - lo) / 3, m2 = hi - (hi - lo) / 3;
-                    if (F(m1) <= F(m2)) hi = m2; else lo = m1;
+                    float m1 = lo + (hi - lo) / 3, m2 = hi - (hi - lo) / 3, f1 = F(m1), f2 = F(m2);
+                    if (f1 <= 0) inside = m1; else if (f2 <= 0) inside = m2; else if (f1 <= f2) hi = m2; else lo = m1;
                 }
-                float f0 = F(0), first = f0 > 0 ? lo : 0;
-                if (f0 > 0 && F(lo) > 0) continue;
-                for (float a = 0, b = lo, i = 0; f0 > 0 && i < 40; i++)
+                if (inside < 0) continue;
+                float first = inside;
+                for (float a = 0, i = 0; first > 0 && i < 40; i++)
                 {
-                    float m = (a + b) / 2;
-                    if (F(m) <= 0) b = first = m; else a = m;
+                    float m = (a + first) / 2;
+                    if (F(m) <= 0) first = m; else a = m;
                 }
                 hits.Add(new RaycastHit2D { collider = c, point = o + d * first, distance = first });
             }
@@ -116,7 +116,7 @@ namespace UnityEngine
         static float PointSegment(Vector2 p, Vector2 a, Vector2 b)
         {
             Vector2 ab = b - a;
-            float t = ab.sqrMagnitude < 1e-12f ? 0 : Mathf.Clamp01(Vector2.Dot(p - a, ab) / ab.sqrMagnitude);
+            float l = ab.x * ab.x + ab.y * ab.y, t = l < 1e-12f ? 0 : Math.Clamp(((p.x - a.x) * ab.x + (p.y - a.y) * ab.y) / l, 0, 1);
             return (p - (a + ab * t)).magnitude;
         }
         static float Cross(Vector2 a, Vector2 b) => a.x * b.y - a.y * b.x;

@@ -11,7 +11,6 @@ namespace UnityEngine
 
     public class Material : Object
     {
-        public Color color = Color.white;
         Dictionary<string, Vector4> vectors;
         Dictionary<string, Vector4> Vectors => vectors ??= new Dictionary<string, Vector4>();
         public void SetVector(string name, Vector4 value) { Vectors[name] = value; }
@@ -33,14 +32,14 @@ namespace UnityEngine
     {
         public Sprite sprite;
         public Color color = Color.white;
-        public bool flipX, flipY;
+        public bool flipX;
     }
 
     public class LineRenderer : Renderer
     {
         [SerializeField] List<Vector3> m_Positions = new List<Vector3> { Vector3.zero, Vector3.forward };
         public Color startColor = Color.white, endColor = Color.white;
-        public float startWidth = 1, endWidth = 1, widthMultiplier = 1;
+        public float startWidth = 1, endWidth = 1;
         public bool useWorldSpace = true, loop;
 
         List<Vector3> P => m_Positions ??= new List<Vector3>();
@@ -121,14 +120,12 @@ namespace UnityEngine
         readonly string stateName;
         public int shortNameHash { get; }
         public float normalizedTime { get; }
-        public float length => 1;
         internal AnimatorStateInfo(string stateName, int hash, float normalizedTime)
         {
             this.stateName = stateName;
             shortNameHash = hash;
             this.normalizedTime = normalizedTime;
         }
-        public int fullPathHash => shortNameHash;
         public bool IsName(string name) => name == stateName || Animator.StringToHash(name) == shortNameHash;
     }
 
@@ -162,7 +159,6 @@ namespace UnityEngine
         public float GetFloat(string name) => Get<float>(name);
         public void SetTrigger(string name) { Params[name] = true; Triggers.Add(name); }
         public void ResetTrigger(string name) { Params[name] = false; }
-        public bool IsTriggerSet(string name) => Get<bool>(name);
 
         public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity)
         {
@@ -180,16 +176,13 @@ namespace UnityEngine
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo(CurrentState, stateHash, stateTime);
     }
 
-    public enum ParticleSystemShapeType { Sphere, Hemisphere, Cone, Box, Circle = 10, Edge = 12 }
 
     public class ParticleSystem : Component
     {
         [SerializeField] bool m_ShapeEnabled = true;
         [SerializeField] float m_Radius = 1;
-        [SerializeField] ParticleSystemShapeType m_ShapeType = ParticleSystemShapeType.Cone;
         public bool isPlaying { get; private set; }
         public bool isPaused { get; private set; }
-        public bool isStopped => !isPlaying && !isPaused;
         public int ClearCount { get; private set; }
 
         public void Play(bool withChildren = true) { Each(withChildren, p => { p.isPlaying = true; p.isPaused = false; }); }
@@ -213,7 +206,6 @@ namespace UnityEngine
             internal ShapeModule(ParticleSystem ps) { this.ps = ps; }
             public bool enabled { get => ps.m_ShapeEnabled; set => ps.m_ShapeEnabled = value; }
             public float radius { get => ps.m_Radius; set => ps.m_Radius = value; }
-            public ParticleSystemShapeType shapeType { get => ps.m_ShapeType; set => ps.m_ShapeType = value; }
         }
     }
 }

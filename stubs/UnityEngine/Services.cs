@@ -35,7 +35,6 @@ namespace UnityEngine
     public class AsyncOperation : YieldInstruction
     {
         public bool isDone { get; internal set; }
-        public float progress => isDone ? 1 : 0;
     }
 
     public static class PlayerPrefs
@@ -52,7 +51,6 @@ namespace UnityEngine
         public static int GetInt(string key, int defaultValue = 0) => Get(key, 'i') is string s ? int.Parse(s, CultureInfo.InvariantCulture) : defaultValue;
         public static void SetFloat(string key, float value) => Put(key, "f:" + value.ToString("R", CultureInfo.InvariantCulture));
         public static float GetFloat(string key, float defaultValue = 0) => Get(key, 'f') is string s ? float.Parse(s, CultureInfo.InvariantCulture) : defaultValue;
-        public static bool HasKey(string key) => Store.ContainsKey(key);
         public static void Save()
         {
             Directory.CreateDirectory(Host.DataPath);
@@ -70,7 +68,6 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) => Host.Output(message?.ToString() ?? "Null");
-        public static void LogWarning(object message) => Host.Output("Warning: " + message);
         public static void LogError(object message) => Host.Output("Error: " + message);
     }
 
