@@ -65,7 +65,7 @@ public static class WorldScene
         loc.GoalsUIs = goals.ToArray();
 
         platform = Make.Obj<PlatformToggle>("PlatformToggle", hud.transform);
-        platform.HandPref = Tog("HandPref", platform.transform);
+        platform.HandPref = Make.Obj<Toggle>("HandPref", platform.transform);
         platform.HandPref.onValueChanged.AddListener(on => platform.HandChange());
         platform.ButtonGag = gauge;
         platform.GoalsLeft = goalsLeft;
@@ -74,10 +74,10 @@ public static class WorldScene
         platform.PCMenuRight = Make.Obj("PCMenuRight", platform.transform);
         platform.MobileMenuLeft = Make.Obj("MobileMenuLeft", platform.transform);
         platform.MobileMenuRight = Make.Obj("MobileMenuRight", platform.transform);
-        platform.RightPCTog = Tog("RightPCTog", platform.transform);
-        platform.LeftPCTog = Tog("LeftPCTog", platform.transform);
-        platform.RightMobileTog = Tog("RightMobileTog", platform.transform);
-        platform.LeftMobileTog = Tog("LeftMobileTog", platform.transform);
+        platform.RightPCTog = Make.Obj<Toggle>("RightPCTog", platform.transform);
+        platform.LeftPCTog = Make.Obj<Toggle>("LeftPCTog", platform.transform);
+        platform.RightMobileTog = Make.Obj<Toggle>("RightMobileTog", platform.transform);
+        platform.LeftMobileTog = Make.Obj<Toggle>("LeftMobileTog", platform.transform);
 
         box = Make.Obj("TutorialMessageBox", hud.transform);
         box.AddComponent<Animator>();
@@ -142,7 +142,7 @@ public static class WorldScene
             var wt = ts.GetComponent<WaterTutorial>();
             var tc = ts.GetComponent<TutorialController>();
             platform.HandPref.onValueChanged.AddListener(on => wt.HandleHandChange());
-            Tog("TutorialToggle", hud.transform).onValueChanged.AddListener(on => tc.ToggleTutorialsOnOff());
+            Make.Obj<Toggle>("TutorialToggle", hud.transform).onValueChanged.AddListener(on => tc.ToggleTutorialsOnOff());
         }
 
         var centre = Make.Obj("WorldCenter");
@@ -198,9 +198,7 @@ public static class WorldScene
         ts.AddComponent<HoldToBranch>();
         var gh = ts.AddComponent<GrowHeight>();
         int row = (world - 1) * 3 + i - 1;
-        gh.T1Cost = GameConstants.LEVEL_GROWTH_TARGETS[row, 0];
-        gh.T2Cost = GameConstants.LEVEL_GROWTH_TARGETS[row, 1];
-        gh.T3Cost = GameConstants.LEVEL_GROWTH_TARGETS[row, 2];
+        gh.SetTierCosts(GameConstants.LEVEL_GROWTH_TARGETS[row, 0], GameConstants.LEVEL_GROWTH_TARGETS[row, 1], GameConstants.LEVEL_GROWTH_TARGETS[row, 2]);
         gh.TiersToUnlockNextLevel = 2;
         var trees = Make.Obj("Trees", ts.transform, 0, 1.3f, 0.01f);
         var tiers = new GameObject[4];
@@ -438,10 +436,5 @@ public static class WorldScene
         if (click != null)
             b.onClick.AddListener(click);
         return b;
-    }
-
-    static Toggle Tog(string name, Transform parent)
-    {
-        return Make.Obj<Toggle>(name, parent);
     }
 }

@@ -12,22 +12,34 @@ namespace UnityEngine.Events
     [Serializable]
     public abstract class UnityEventBase
     {
+        // Listeners wired while a scene is built stand for the ones a scene file holds: RemoveAllListeners keeps them.
         List<Delegate> calls = new List<Delegate>();
+        int kept;
 
         protected void AddCall(Delegate d)
         {
-            if (d != null) calls.AddRange(d.GetInvocationList());
+            if (d == null) return;
+            Delegate[] list = d.GetInvocationList();
+            if (!Host.Building) { calls.AddRange(list); return; }
+            calls.InsertRange(kept, list);
+            kept += list.Length;
         }
 
         protected void RemoveCall(Delegate d)
         {
             if (d == null) return;
-            foreach (Delegate one in d.GetInvocationList()) calls.RemoveAll(c => c.Equals(one));
+            foreach (Delegate one in d.GetInvocationList())
+            {
+                int i = calls.FindIndex(c => c.Equals(one));
+                if (i < 0) continue;
+                if (i < kept) kept--;
+                calls.RemoveAt(i);
+            }
         }
 
         protected Delegate[] Calls => calls.FindAll(c => !(c.Target is Object o) || o != null).ToArray();
         public int ListenerCount => calls.Count;
-        public void RemoveAllListeners() { calls.Clear(); }
+        public void RemoveAllListeners() { calls.RemoveRange(kept, calls.Count - kept); }
 
         internal UnityEventBase CopyRemapped(Func<object, object> remap)
         {

@@ -30,6 +30,7 @@ namespace UnityEngine
         internal static AsyncOperation loading;
         internal static int loadIndex;
         static bool building;
+        internal static bool Building => building;
         static readonly List<(Object obj, float due)> doomed = new List<(Object, float)>();
         static readonly List<Coroutine> routines = new List<Coroutine>();
         static readonly Dictionary<(Type, string), (MethodInfo, Type[])[]> handlers = new Dictionary<(Type, string), (MethodInfo, Type[])[]>();

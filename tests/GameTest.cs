@@ -1,0 +1,43 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+// Each test starts the example's scenes on a fresh stand-in with its own save folder.
+public abstract class GameTest : IDisposable
+{
+    protected readonly string DataFolder = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+
+    protected GameTest()
+    {
+        Host.DataPath = DataFolder;
+        Host.Reset();
+        SaveScript.Reload();
+        Scenes.Register();
+    }
+
+    // Runs typed commands as a player types them, returning the last answer.
+    protected static string Run(params string[] lines)
+    {
+        string answer = "";
+        foreach (string line in lines)
+            answer = Commands.Run(line);
+        return answer;
+    }
+
+    // Restarts the program on the same save folder: everything in memory is dropped.
+    protected void Restart()
+    {
+        Host.Reset();
+        SaveScript.Reload();
+        Scenes.Register();
+    }
+
+    public virtual void Dispose()
+    {
+        Assert.Empty(Host.Errors);
+        try { Directory.Delete(DataFolder, true); } catch (IOException) { }
+    }
+}
