@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Reflection;
@@ -13,11 +14,16 @@ public static class Commands
 {
     const string Help = "commands: frames N, wait S, press X Y, move X Y, release, drag X1 Y1 X2 Y2, tap X Y, rclick X Y, key NAME [S], scroll D, button NAME, toggle NAME, slider NAME V, state";
 
+    static readonly Dictionary<string, int> Args = new Dictionary<string, int> { { "frames", 1 }, { "wait", 1 }, { "press", 2 }, { "move", 2 }, { "tap", 2 }, { "rclick", 2 }, { "drag", 4 }, { "key", 1 }, { "scroll", 1 }, { "button", 1 }, { "toggle", 1 }, { "slider", 2 } };
+
     public static string Run(string line)
     {
         var a = line.Trim().Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
         if (a.Length == 0)
             return "";
+        int need;
+        if (Args.TryGetValue(a[0].ToLowerInvariant(), out need) && a.Length <= need)
+            return "missing argument in: " + line.Trim() + " (" + Help + ")";
         try
         {
             return Do(a[0].ToLowerInvariant(), a);
@@ -25,10 +31,6 @@ public static class Commands
         catch (FormatException)
         {
             return "bad number in: " + line.Trim();
-        }
-        catch (IndexOutOfRangeException)
-        {
-            return "missing argument in: " + line.Trim() + " (" + Help + ")";
         }
         catch (Exception e)
         {
@@ -58,9 +60,14 @@ public static class Commands
                 KeyCode key;
                 if (!Enum.TryParse(a[1], true, out key))
                     return "no key named " + a[1];
+                // Arrow keys also drive the default "Horizontal"/"Vertical" axes, as the engine's input manager does.
+                int arrow = Array.IndexOf(new[] { KeyCode.LeftArrow, KeyCode.RightArrow, KeyCode.DownArrow, KeyCode.UpArrow }, key);
+                string axis = arrow < 0 ? null : arrow < 2 ? "Horizontal" : "Vertical";
                 Host.SetKey(key, true);
+                if (axis != null) Host.SetAxis(axis, arrow % 2 == 0 ? -1 : 1);
                 if (a.Length > 2) Host.RunSeconds(F(a[2])); else Host.Step(1);
                 Host.SetKey(key, false);
+                if (axis != null) Host.SetAxis(axis, 0);
                 Host.Step(1);
                 return "pressed key " + key;
             case "scroll":
@@ -86,7 +93,11 @@ public static class Commands
                 var s = Find<Slider>(a[1]);
                 if (s == null)
                     return "no active slider " + a[1];
-                s.value = F(a[2]);
+                // Moves the handle as a drag does: through each whole step on the way.
+                float to = Mathf.Clamp(F(a[2]), s.minValue, s.maxValue);
+                for (int i = 0; i < 100 && s.wholeNumbers && Mathf.Abs(to - s.value) > 1; i++)
+                    s.value += Math.Sign(to - s.value);
+                s.value = to;
                 Host.Step(1);
                 return "slider " + a[1] + " = " + s.value;
             case "state": return State();
@@ -140,7 +151,7 @@ public static class Commands
         if (fly != null)
         {
             var ws = GameObject.Find("WorldSelect");
-            L("menu mount " + fly.CurrentMountNo + ", levels: " + string.Join(", ", ws.GetComponentsInChildren<LevelSelectButton>().Select(l => l.name + Safe(() => l.World.GetComponent<Animator>().GetBool("complete") ? " complete" : l.World.GetComponent<Animator>().GetBool("unlocked") ? " open" : " locked") + (l.LevelBox.activeSelf ? " selected" : ""))));
+            L("menu mount " + fly.CurrentMountNo + ", levels: " + string.Join(", ", ws.GetComponentsInChildren<LevelSelectButton>().Select(l => l.name + Safe(() => l.World.GetComponent<Animator>().GetBool("complete") ? " complete" : l.World.GetComponent<Animator>().GetBool("unlocked") ? " open" : " locked") + (l.treeAni != null && l.treeAni.GetInteger("goal") > 0 ? " medal " + l.treeAni.GetInteger("goal") : "") + (l.LevelBox.activeSelf ? " selected" : ""))));
             L("faeries shown per world: " + string.Join(", ", ws.GetComponentsInChildren<MMfaeries>().Select(m => Enumerable.Range(0, m.transform.childCount).Count(i => m.transform.GetChild(i).gameObject.activeSelf))));
             var title = GameObject.Find("Title");
             L("menu panels: title " + (title != null && !title.GetComponent<Animator>().GetBool("Off") ? "shown" : "off") + string.Concat(new[] { "Credits", "Thanks", "ResetWarning" }.Where(n => GameObject.Find(n) != null).Select(n => ", " + n + " shown")));
@@ -194,7 +205,9 @@ public static class Commands
         if (AudioPlayer.instance != null)
         {
             var src = AudioPlayer.instance.GetComponents<AudioSource>();
-            o.Append("playing: " + string.Join(", ", Enumerable.Range(0, Math.Min(src.Length, names.Length)).Where(i => src[i].isPlaying).Select(i => names[i])));
+            var music = Enumerable.Range(12, 3).Where(i => src[i].isPlaying).Select(i => names[i]);
+            var sounds = Enumerable.Range(0, 24).Where(i => (i < 12 || i > 14) && src[i].PlayCount > 0).Select(i => names[i] + " x" + src[i].PlayCount);
+            o.Append("music playing: " + string.Join(", ", music) + "; sounds played: " + string.Join(", ", sounds));
         }
         return o.ToString().TrimEnd();
     }
