@@ -13,9 +13,7 @@ public abstract class GameTest : IDisposable
     protected GameTest()
     {
         Host.DataPath = DataFolder;
-        Host.Reset();
-        SaveScript.Reload();
-        Scenes.Register();
+        Restart();
     }
 
     // Runs typed commands as a player types them, returning the last answer.
@@ -31,11 +29,15 @@ public abstract class GameTest : IDisposable
     protected void Restart()
     {
         Host.Reset();
+        // A new program starts with the game's static flags at their first values.
+        GameUtilities.SetGameControlsLocked(false);
+        typeof(TurnController).GetProperty("WorldPhase").GetSetMethod(true).Invoke(null, new object[] { false });
+        VibrateDevice.enableVibration = true;
         SaveScript.Reload();
         Scenes.Register();
     }
 
-    public virtual void Dispose()
+    public void Dispose()
     {
         Assert.Empty(Host.Errors);
         try { Directory.Delete(DataFolder, true); } catch (IOException) { }

@@ -10,12 +10,6 @@ public class MenuTests : GameTest
     const string Tap = "tap 15 -8";
     static readonly string[] UnlockPattern = { Tap, Tap, "wait 1.5", Tap, Tap, Tap, "wait 1.5", Tap, Tap, "wait 1.5" };
 
-    public override void Dispose()
-    {
-        VibrateDevice.enableVibration = true;
-        base.Dispose();
-    }
-
     static void OpenMenu()
     {
         Host.LoadScene(0);
