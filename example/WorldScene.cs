@@ -21,7 +21,8 @@ public static class WorldScene
         //   Water1 size 3 (0, 8.45)  Water2 size 2 (0, 7.3)  Water3 size 1 (0, 6.4)  Water4 size 3 (0, 3.6); r 0.35
         //     (any first step down from the tip touches Water1: the first path point is free)
         //   RockSmashPowerup (0, 5.6) r 0.3; BreakableRock (0, 4.7) r 0.45; Rock, unbreakable (1.3, 5.6) r 0.45
-        //   ProtectPowerup (-1.2, 7.6) r 0.3; Instadeath (-2.5, 7.6) r 0.35; Fungus (-2.5, 5.2) r 0.4; Corruption (-2.5, 3.6) r 0.4
+        //   ProtectPowerup (-1.2, 7.6) r 0.3; Instadeath (-2.5, 7.6) r 0.35; Fungus (-2.5, 5.2) r 0.4;
+        //   Corruption (-1.1, 3.6) r 0.4, doubles at the first turn and so reaches Water4
         //   Mole r 0.3 on MolePath: 9 points (2.8, 8.5) down to (2.8, 4.5), 0.5 apart; starts at the top, 5 points a turn
         //   Faeries walk in to (-1.2, 9.8), (1.2, 9.8), (-2, 10.1)
         int current = Mathf.Clamp(SaveScript.AMD.WhichLevel, 1, 3);
@@ -283,7 +284,9 @@ public static class WorldScene
         fungus.MaxSize = new Vector2(2, 2);
         Spr(Make.Obj("FungusShadow", fungus.transform));
         Foe<Instadeath>("Instadeath", enemies, -2.5f, 7.6f, 0.35f).NotificationColor = Color.black;
-        Foe<Corruption>("Corruption", enemies, -2.5f, 3.6f, 0.4f);
+        var corruption = Foe<Corruption>("Corruption", enemies, -1.1f, 3.6f, 0.4f);
+        corruption.GrowthRate = new Vector2(1, 1);
+        corruption.MaxSize = new Vector2(2.5f, 2.5f);
 
         fm.EntryPaths = new[]
         {

@@ -17,12 +17,12 @@ public class DrawEnemyPath : MonoBehaviour {
 	void Start () {
 		if (!Drawing) return;
 
-		PathPoints = PathPoints ?? new List<GameObject>();
+		PathPoints = new List<GameObject>();
 
 		pointPrefab = GameObject.Find("TreeSystem").GetComponent<RootSystem>().PointPrefab;
 
 		for (int i = 0; i < transform.childCount; i++){
-			// Clears the old point objects; PathPoints itself is not emptied here.
+			// Clears the old point objects.
 			Destroy(transform.GetChild(i).gameObject);
 		}
 	}

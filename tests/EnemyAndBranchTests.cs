@@ -1,0 +1,87 @@
+using System;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// Hold-to-branch, branching in a turned level, growing enemies and Corruption, recording an enemy path.
+public class EnemyAndBranchTests : GameTest
+{
+    static RootSystem System => UnityEngine.Object.FindObjectOfType<RootSystem>();
+
+    static void StartLevel(int world, int level)
+    {
+        SaveScript.AMD.SetLevel(world, level);
+        Host.LoadScene(world);
+        Run("wait 3.5");
+    }
+
+    static void Turn(Vector3 from, Vector3 to) { Drag(from, to); Run("button WaterMeterCenter", "button PlayButton", "wait 6"); }
+
+    static void Drag(Vector3 a, Vector3 b) { Run(FormattableString.Invariant($"drag {a.x} {a.y} {b.x} {b.y}")); }
+
+    // A level-local point of level 2, which is turned -120° about the world centre.
+    static Vector3 Level2(float x, float y) { return Quaternion.Euler(0, 0, -120) * new Vector3(x, y); }
+
+    [Fact]
+    public void L7_HoldToBranchPlansOnlyAfterAHoldThenDrawsTheBranchWhileHeld()
+    {
+        StartLevel(2, 1);
+        Turn(new Vector3(0, 9), new Vector3(0, 8.4f));
+        Turn(new Vector3(0, 8.99f), new Vector3(0, 7.3f));
+        System.HoldToBranch = true;
+        Run("drag 0 8.2 -1 8.2");
+        Assert.Null(System.GetFirstPlannedBranch());
+        Run("press 0 8.2", "wait 1", "move -0.6 8.2", "move -1.5 8.2", "release");
+        var branch = System.GetFirstPlannedBranch();
+        Assert.InRange(branch.pathPoints.Last().transform.position.x, -1.3f, -1.1f);
+        Assert.True(branch.deletePathButton.activeSelf);
+        Assert.NotNull(branch.trajectoryControlArrow);
+        Assert.True(Camera.main.GetComponent<CameraController>().cameraControls);
+    }
+
+    [Fact]
+    public void L7_ABranchInATurnedLevelHeadsWhereThePlayerDragged()
+    {
+        StartLevel(1, 2);
+        Turn(Level2(0, 9), Level2(0, 8.4f));
+        Turn(System.transform.parent.GetComponentInChildren<RootPath>().transform.position, Level2(0, 7.3f));
+        Vector3 split = Level2(0, 8.19f), left = Level2(-1, 0);
+        Drag(split + 0.2f * left, split + 1.5f * left);
+        var branch = System.GetFirstPlannedBranch();
+        Assert.True(Vector3.Dot(branch.transform.up, left) > 0.95f, "planned heading " + branch.transform.up);
+        Run("button WaterMeterCenter", "button PlayButton", "wait 6");
+        Assert.True(Vector3.Distance(branch.transform.position, split) > 1f);
+        Assert.True(Vector3.Dot((branch.transform.position - split).normalized, left) > 0.95f, "grew to " + branch.transform.position);
+    }
+
+    [Fact]
+    public void L10_EnemiesGrowEachTurnUpToTheirMaxTheFungusShadowShowsTheNextSizeAndCorruptionDestroysWater()
+    {
+        StartLevel(2, 1);
+        var fungus = GameObject.Find("Fungus").transform;
+        var shadow = fungus.GetChild(0);
+        var corruption = GameObject.Find("Corruption").transform;
+        var water4 = GameObject.Find("Water4");
+        Assert.Equal(1.15f, shadow.lossyScale.x, 3);
+        Turn(new Vector3(0, 9), new Vector3(0, 8.4f));
+        Assert.Equal(1.15f, fungus.localScale.x, 3);
+        Assert.Equal(1.3f, shadow.lossyScale.x, 3);
+        Assert.Equal(2f, corruption.localScale.x, 3);
+        Assert.True(water4 == null);
+        Turn(new Vector3(0, 8.99f), new Vector3(0, 8.5f));
+        Assert.Equal(1.45f, shadow.lossyScale.x, 3);
+        Assert.Equal(2f, corruption.localScale.x, 3); // a third size would pass its MaxSize of 2.5
+    }
+
+    [Fact]
+    public void L10_DrawEnemyPathRecordsANewPathHalfAUnitApartWhileTheButtonIsHeld()
+    {
+        SaveScript.AMD.SetLevel(2, 1);
+        Host.LoadScene(2);
+        var path = GameObject.Find("MolePath").GetComponent<DrawEnemyPath>();
+        path.Drawing = true;
+        Run("wait 3.5", "press 3 6", "wait 0.05", "move 3 5.7", "wait 0.05", "move 3 5.3", "wait 0.05", "release", "move 3 4", "wait 0.05");
+        Assert.Equal(new[] { 6.0, 5.3 }, path.PathPoints.Select(p => Math.Round(p.transform.position.y, 2)));
+        Assert.Equal(2, path.transform.childCount);
+    }
+}
