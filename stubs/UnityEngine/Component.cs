@@ -17,7 +17,6 @@ namespace UnityEngine
         public T GetComponentInChildren<T>(bool includeInactive = false) => go.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => go.GetComponentsInChildren<T>(includeInactive);
         public T GetComponentInParent<T>() => go.GetComponentInParent<T>();
-        public bool CompareTag(string tag) => go.CompareTag(tag);
         public void SendMessage(string methodName, object value = null) => go.SendMessage(methodName, value);
     }
 
@@ -28,12 +27,12 @@ namespace UnityEngine
         Quaternion lr = Quaternion.identity;
         public Vector3 localPosition { get; set; }
         public Vector3 localScale { get; set; } = Vector3.one;
-        public Quaternion localRotation { get => lr; set => lr = Norm(value); }
+        public Quaternion localRotation { get => lr; set => lr = Quaternion.Norm(value); }
         public Vector3 localEulerAngles { get => lr.eulerAngles; set => lr = Quaternion.Euler(value); }
-        public Vector3 lossyScale => par == null ? localScale : Mul(par.lossyScale, localScale);
+        public Vector3 lossyScale => par == null ? localScale : Vector3.Scale(par.lossyScale, localScale);
         public Quaternion rotation
         {
-            get => par == null ? lr : Norm(par.rotation * lr);
+            get => par == null ? lr : Quaternion.Norm(par.rotation * lr);
             set => localRotation = par == null ? value : Quaternion.Inverse(par.rotation) * value;
         }
         public Vector3 position
@@ -42,18 +41,12 @@ namespace UnityEngine
             set => localPosition = par == null ? value : par.InverseTransformPoint(value);
         }
         public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
-        public Vector3 up { get => rotation * Vector3.up; set => rotation = Quaternion.FromToRotation(Vector3.up, value); }
+        public Vector3 up => rotation * Vector3.up;
         public Vector3 right { get => rotation * Vector3.right; set => rotation = Quaternion.FromToRotation(Vector3.right, value); }
 
-        static Quaternion Norm(Quaternion q)
-        {
-            float m = Mathf.Sqrt(q.x * q.x + q.y * q.y + q.z * q.z + q.w * q.w);
-            return m < 1e-6f ? Quaternion.identity : new Quaternion(q.x / m, q.y / m, q.z / m, q.w / m);
-        }
         static float Div(float a, float b) => b == 0 ? 0 : a / b;
-        static Vector3 Mul(Vector3 a, Vector3 b) => new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
 
-        public Vector3 TransformPoint(Vector3 p) => position + rotation * Mul(lossyScale, p);
+        public Vector3 TransformPoint(Vector3 p) => position + rotation * Vector3.Scale(lossyScale, p);
         public Vector3 InverseTransformPoint(Vector3 p)
         {
             Vector3 v = Quaternion.Inverse(rotation) * (p - position), s = lossyScale;
@@ -117,13 +110,10 @@ namespace UnityEngine
     public class MonoBehaviour : Behaviour
     {
         internal bool awoken, live, started;
-        public Coroutine StartCoroutine(IEnumerator routine) => Host.StartRoutine(this, routine, null);
+        public Coroutine StartCoroutine(IEnumerator routine) => Host.StartRoutine(this, routine);
         public Coroutine StartCoroutine(string methodName, object value = null) =>
-            Host.StartRoutine(this, Host.Call(this, methodName, value) as IEnumerator, methodName);
+            Host.StartRoutine(this, Host.Call(this, methodName, value) as IEnumerator);
         public void StopCoroutine(IEnumerator routine) => Host.StopRoutines(c => c.routine == routine);
-        public void StopCoroutine(Coroutine routine) => Host.StopRoutines(c => c == routine);
-        public void StopCoroutine(string methodName) => Host.StopRoutines(c => c.owner == this && c.method == methodName);
-        public void StopAllCoroutines() => Host.StopRoutines(c => c.owner == this);
         public void Invoke(string methodName, float time) => Host.invokes.Add((this, methodName, Time.time + time, Host.Frame));
     }
 

@@ -7,7 +7,6 @@ namespace UnityEngine.Events
 {
     public delegate void UnityAction();
     public delegate void UnityAction<T0>(T0 arg0);
-    public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
 
     [Serializable]
     public abstract class UnityEventBase
@@ -25,20 +24,7 @@ namespace UnityEngine.Events
             kept += list.Length;
         }
 
-        protected void RemoveCall(Delegate d)
-        {
-            if (d == null) return;
-            foreach (Delegate one in d.GetInvocationList())
-            {
-                int i = calls.FindIndex(c => c.Equals(one));
-                if (i < 0) continue;
-                if (i < kept) kept--;
-                calls.RemoveAt(i);
-            }
-        }
-
         protected Delegate[] Calls => calls.FindAll(c => !(c.Target is Object o) || o != null).ToArray();
-        public int ListenerCount => calls.Count;
         public void RemoveAllListeners() { calls.RemoveRange(kept, calls.Count - kept); }
 
         internal UnityEventBase CopyRemapped(Func<object, object> remap)
@@ -58,7 +44,6 @@ namespace UnityEngine.Events
     public class UnityEvent : UnityEventBase
     {
         public void AddListener(UnityAction call) { AddCall(call); }
-        public void RemoveListener(UnityAction call) { RemoveCall(call); }
         public void Invoke() { foreach (UnityAction a in Calls) a(); }
     }
 
@@ -66,15 +51,6 @@ namespace UnityEngine.Events
     public class UnityEvent<T0> : UnityEventBase
     {
         public void AddListener(UnityAction<T0> call) { AddCall(call); }
-        public void RemoveListener(UnityAction<T0> call) { RemoveCall(call); }
         public void Invoke(T0 arg0) { foreach (UnityAction<T0> a in Calls) a(arg0); }
-    }
-
-    [Serializable]
-    public class UnityEvent<T0, T1> : UnityEventBase
-    {
-        public void AddListener(UnityAction<T0, T1> call) { AddCall(call); }
-        public void RemoveListener(UnityAction<T0, T1> call) { RemoveCall(call); }
-        public void Invoke(T0 arg0, T1 arg1) { foreach (UnityAction<T0, T1> a in Calls) a(arg0, arg1); }
     }
 }

@@ -14,7 +14,6 @@ namespace UnityEngine
         public Transform transform { get; internal set; }
         public GameObject gameObject => this;
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name)
         {
             this.name = name;
@@ -53,7 +52,6 @@ namespace UnityEngine
                 foreach (GameObject g in k.gameObject.Tree(inactive)) yield return g;
         }
 
-        public bool CompareTag(string tag) => this.tag == tag;
         public void SendMessage(string methodName, object value = null) => Host.Send(this, methodName, value);
 
         public static GameObject Find(string name)

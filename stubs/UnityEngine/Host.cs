@@ -29,8 +29,7 @@ namespace UnityEngine
         internal static Scene active;
         internal static AsyncOperation loading;
         internal static int loadIndex;
-        static bool building;
-        internal static bool Building => building;
+        internal static bool Building { get; private set; }
         static readonly List<(Object obj, float due)> doomed = new List<(Object, float)>();
         static readonly List<Coroutine> routines = new List<Coroutine>();
         static readonly Dictionary<(Type, string), (MethodInfo, Type[])[]> handlers = new Dictionary<(Type, string), (MethodInfo, Type[])[]>();
@@ -43,26 +42,23 @@ namespace UnityEngine
         {
             foreach (GameObject g in objects) { g.destroyed = true; g.comps.ForEach(c => c.destroyed = true); }
             objects.Clear(); behaviours.Clear(); invokes.Clear(); scenes.Clear(); doomed.Clear(); routines.Clear(); touching.Clear(); Errors.Clear();
-            active = default; loading = null; pressed = null; building = false;
+            active = default; loading = null; pressed = null; Building = false;
             Frame = 0; fixedTime = 0; QuitRequested = false; Vibrations = 0;
             Time.Reset(); Input.Reset(); PlayerPrefs.Load();
         }
 
         public static void RegisterScene(string name, Action build) => scenes.Add((name, build));
-        internal static int SceneIndex(string name)
-        {
-            int i = scenes.FindIndex(s => s.name == name);
-            return i >= 0 ? i : throw new ArgumentException("Scene '" + name + "' is not registered with the host");
-        }
-        public static void LoadScene(string name) => LoadScene(SceneIndex(name));
+        internal static int SceneIndex(string name) => scenes.FindIndex(s => s.name == name);
+        public static void LoadScene(string name) =>
+            LoadScene(SceneIndex(name) is int i && i >= 0 ? i : throw new ArgumentException("Scene '" + name + "' is not registered with the host"));
         public static void LoadScene(int buildIndex)
         {
             (string name, Action build) = scenes[buildIndex];
             foreach (GameObject g in Live().Where(g => g.transform.parent == null && !g.keep).ToList()) DestroyNow(g);
             Compact();
-            active = new Scene(name, buildIndex);
-            building = true;
-            try { build(); } finally { building = false; }
+            active = new Scene(name);
+            Building = true;
+            try { build(); } finally { Building = false; }
             foreach (GameObject g in Live().ToList()) Sync(g, false);
         }
 
@@ -85,7 +81,7 @@ namespace UnityEngine
                 if (!mb.started && mb.live)
                 {
                     mb.started = true;
-                    if (Call(mb, "Start") is IEnumerator e) StartRoutine(mb, e, "Start");
+                    if (Call(mb, "Start") is IEnumerator e) StartRoutine(mb, e);
                 }
             while (fixedTime <= Time.time)
             {
@@ -135,7 +131,7 @@ namespace UnityEngine
 
         static void Triggers()
         {
-            var cols = Physics2D.Live(-1).Select(c => (c, p: c.Shape(out float r), r, box: c.bounds)).ToList();
+            var cols = Physics2D.Live(-1).Select(c => { Vector2[] p = c.Shape(out float r); return (c, p, r, box: Collider2D.Box(p, r, 0)); }).ToList();
             var now = new HashSet<long>();
             var enter = new List<(Collider2D a, Collider2D b)>();
             for (int i = 0; i < cols.Count; i++)
@@ -208,19 +204,24 @@ namespace UnityEngine
         internal static void Sync(MonoBehaviour mb)
         {
             GameObject g = mb.go;
-            if (building && !mb.awoken || mb.destroyed) return;
+            if (Building && !mb.awoken || mb.destroyed) return;
             bool run = g.activeInHierarchy && g.InScene;
             if (run && !mb.awoken) { mb.awoken = true; Call(mb, "Awake"); }
-            bool on = run && mb.on && !mb.destroyed && g.activeInHierarchy;
+            bool on = run && mb.on && g.activeInHierarchy;
             if (on != mb.live) { mb.live = on; Call(mb, on ? "OnEnable" : "OnDisable"); }
             if (!g.activeInHierarchy) StopRoutines(c => c.owner == mb);
         }
 
-        internal static Component Add(GameObject g, Type type)
+        static Component Attach(GameObject g, Type type)
         {
             var c = (Component)Activator.CreateInstance(type, true);
             c.go = g;
             g.comps.Add(c);
+            return c;
+        }
+        internal static Component Add(GameObject g, Type type)
+        {
+            Component c = Attach(g, type);
             if (c is Transform t) g.transform = t;
             Fill(c, 0);
             if (c is MonoBehaviour mb) { behaviours.Add(mb); Sync(mb); }
@@ -266,6 +267,7 @@ namespace UnityEngine
                 CopyFields(s, d, map);
                 if (s is Behaviour b) ((Behaviour)d).on = b.on;
                 Fill(d, 0);
+                if (d is MonoBehaviour mb) behaviours.Add(mb);
             }
             Transform t = copy.transform, st = src.transform;
             Vector3 wp = st.position;
@@ -273,7 +275,6 @@ namespace UnityEngine
             t.Reparent(parent, false);
             if (parent == null || world) { t.position = pos ?? wp; t.rotation = rot ?? wr; }
             copy.name = src.name + "(Clone)";
-            foreach (var (_, d) in pairs) if (d is MonoBehaviour mb) behaviours.Add(mb);
             Sync(copy, true);
             return (Object)map[original];
         }
@@ -288,9 +289,7 @@ namespace UnityEngine
             gt.localScale = st.localScale;
             foreach (Component c in s.comps.Where(c => !(c is Transform)))
             {
-                var n = (Component)Activator.CreateInstance(c.GetType(), true);
-                n.go = g;
-                g.comps.Add(n);
+                Component n = Attach(g, c.GetType());
                 map[c] = n;
                 pairs.Add((c, n));
             }
@@ -379,10 +378,10 @@ namespace UnityEngine
         }
 
         // Coroutines: run to the first yield at once, then resume in the frame loop.
-        internal static Coroutine StartRoutine(MonoBehaviour mb, IEnumerator e, string method)
+        internal static Coroutine StartRoutine(MonoBehaviour mb, IEnumerator e)
         {
             if (e == null) return null;
-            var c = new Coroutine { owner = mb, routine = e, method = method };
+            var c = new Coroutine { owner = mb, routine = e };
             if (!mb.gameObject.activeInHierarchy)
             {
                 Debug.LogError("Coroutine couldn't be started because the game object '" + mb.name + "' is inactive!");
@@ -426,7 +425,6 @@ namespace UnityEngine
     {
         internal MonoBehaviour owner;
         internal IEnumerator routine;
-        internal string method;
         internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         internal object wait;
         internal float until;

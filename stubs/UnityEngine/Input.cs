@@ -13,13 +13,10 @@ namespace UnityEngine
         Mouse0 = 323, Mouse1, Mouse2
     }
 
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
-
     public struct Touch
     {
         public Vector2 position { get; set; }
         public Vector2 deltaPosition { get; set; }
-        public TouchPhase phase { get; set; }
     }
 
     public static class Input
@@ -27,8 +24,8 @@ namespace UnityEngine
         internal static Vector3 mouse;
         internal static Touch[] touches = new Touch[0];
         internal static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
-        static readonly HashSet<KeyCode> held = new HashSet<KeyCode>(), pressed = new HashSet<KeyCode>(), released = new HashSet<KeyCode>();
-        static HashSet<KeyCode> down = new HashSet<KeyCode>(), up = new HashSet<KeyCode>();
+        static readonly HashSet<KeyCode> held = new HashSet<KeyCode>();
+        static HashSet<KeyCode> pressed = new HashSet<KeyCode>(), released = new HashSet<KeyCode>(), down = new HashSet<KeyCode>(), up = new HashSet<KeyCode>();
 
         internal static void Set(KeyCode k, bool on)
         {
@@ -37,8 +34,8 @@ namespace UnityEngine
         }
         internal static void Edges()
         {
-            down = new HashSet<KeyCode>(pressed);
-            up = new HashSet<KeyCode>(released);
+            (down, pressed) = (pressed, down);
+            (up, released) = (released, up);
             pressed.Clear();
             released.Clear();
         }

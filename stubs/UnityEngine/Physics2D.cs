@@ -10,14 +10,11 @@ namespace UnityEngine
     {
         public Vector2 offset { get; set; }
         internal abstract Vector2[] Shape(out float r);
-        public Bounds bounds
+        public Bounds bounds => Box(Shape(out float r), r, transform.position.z);
+        internal static Bounds Box(Vector2[] p, float r, float z)
         {
-            get
-            {
-                Vector2[] p = Shape(out float r);
-                float x0 = p.Min(v => v.x) - r, x1 = p.Max(v => v.x) + r, y0 = p.Min(v => v.y) - r, y1 = p.Max(v => v.y) + r;
-                return new Bounds(new Vector3((x0 + x1) / 2, (y0 + y1) / 2, transform.position.z), new Vector3(x1 - x0, y1 - y0, 0));
-            }
+            float x0 = p.Min(v => v.x) - r, x1 = p.Max(v => v.x) + r, y0 = p.Min(v => v.y) - r, y1 = p.Max(v => v.y) + r;
+            return new Bounds(new Vector3((x0 + x1) / 2, (y0 + y1) / 2, z), new Vector3(x1 - x0, y1 - y0, 0));
         }
         public bool OverlapPoint(Vector2 point) => Distance(point) <= 0;
         internal float Distance(Vector2 p) => Physics2D.Gap(new[] { p }, Shape(out float r)) - r;
@@ -113,10 +110,10 @@ namespace UnityEngine
             return hits.OrderBy(h => h.distance).ToArray();
         }
 
-        static float PointSegment(Vector2 p, Vector2 a, Vector2 b)
+        internal static float PointSegment(Vector3 p, Vector3 a, Vector3 b)
         {
-            Vector2 ab = b - a;
-            float l = ab.x * ab.x + ab.y * ab.y, t = l < 1e-12f ? 0 : Math.Clamp(((p.x - a.x) * ab.x + (p.y - a.y) * ab.y) / l, 0, 1);
+            Vector3 ab = b - a;
+            float l = ab.sqrMagnitude, t = l < 1e-12f ? 0 : Math.Clamp(Vector3.Dot(p - a, ab) / l, 0, 1);
             return (p - (a + ab * t)).magnitude;
         }
         static float Cross(Vector2 a, Vector2 b) => a.x * b.y - a.y * b.x;

@@ -11,10 +11,7 @@ namespace UnityEngine
 
     public class Material : Object
     {
-        Dictionary<string, Vector4> vectors;
-        Dictionary<string, Vector4> Vectors => vectors ??= new Dictionary<string, Vector4>();
-        public void SetVector(string name, Vector4 value) { Vectors[name] = value; }
-        public Vector4 GetVector(string name) => Vectors.TryGetValue(name, out Vector4 v) ? v : default;
+        public void SetVector(string name, Vector4 value) { }
     }
 
     public class Renderer : Component
@@ -32,15 +29,12 @@ namespace UnityEngine
     {
         public Sprite sprite;
         public Color color = Color.white;
-        public bool flipX;
     }
 
     public class LineRenderer : Renderer
     {
         [SerializeField] List<Vector3> m_Positions = new List<Vector3> { Vector3.zero, Vector3.forward };
-        public Color startColor = Color.white, endColor = Color.white;
-        public float startWidth = 1, endWidth = 1;
-        public bool useWorldSpace = true, loop;
+        public Color endColor = Color.white;
 
         List<Vector3> P => m_Positions ??= new List<Vector3>();
 
@@ -85,7 +79,7 @@ namespace UnityEngine
                 float best = tolerance;
                 for (int i = a + 1; i < b; i++)
                 {
-                    float d = DistanceToSegment(P[i], P[a], P[b]);
+                    float d = Physics2D.PointSegment(P[i], P[a], P[b]);
                     if (d > best) { best = d; far = i; }
                 }
                 if (far < 0) continue;
@@ -97,115 +91,43 @@ namespace UnityEngine
             for (int i = 0; i < P.Count; i++) if (keep[i]) kept.Add(P[i]);
             m_Positions = kept;
         }
-
-        static float DistanceToSegment(Vector3 p, Vector3 a, Vector3 b)
-        {
-            Vector3 ab = b - a;
-            float len = ab.sqrMagnitude;
-            float t = len == 0 ? 0 : Mathf.Clamp01(Vector3.Dot(p - a, ab) / len);
-            return Vector3.Distance(p, a + ab * t);
-        }
     }
 
     public class TextMesh : Component
     {
         public string text = "";
-        public Color color = Color.white;
     }
 
     public class RuntimeAnimatorController : Object { }
 
     public struct AnimatorStateInfo
     {
-        readonly string stateName;
         public int shortNameHash { get; }
-        public float normalizedTime { get; }
-        internal AnimatorStateInfo(string stateName, int hash, float normalizedTime)
-        {
-            this.stateName = stateName;
-            shortNameHash = hash;
-            this.normalizedTime = normalizedTime;
-        }
-        public bool IsName(string name) => name == stateName || Animator.StringToHash(name) == shortNameHash;
     }
 
-    // Keeps parameters and the played state; no clips run. Triggers lists every SetTrigger call in order.
+    // Keeps parameters; no clips run, so the played state is always the default one. Triggers lists every SetTrigger call in order.
     public class Animator : Behaviour
     {
         public RuntimeAnimatorController runtimeAnimatorController;
-        public float speed = 1;
-        Dictionary<string, object> parameters;
-        List<string> triggers;
-        Dictionary<string, object> Params => parameters ??= new Dictionary<string, object>();
-        public List<string> Triggers => triggers ??= new List<string>();
-        public string LastTrigger => Triggers.Count > 0 ? Triggers[Triggers.Count - 1] : null;
-        public string CurrentState { get; private set; }
-        int stateHash;
-        float stateTime = 1;
+        readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
+        public List<string> Triggers { get; } = new List<string>();
 
-        public static int StringToHash(string name)
-        {
-            uint h = 2166136261;
-            foreach (char c in name ?? "") h = (h ^ c) * 16777619;
-            return (int)h;
-        }
-
-        T Get<T>(string name) => Params.TryGetValue(name, out object v) && v is T t ? t : default;
-        public void SetBool(string name, bool value) { Params[name] = value; }
+        T Get<T>(string name) => parameters.TryGetValue(name, out object v) && v is T t ? t : default;
+        public void SetBool(string name, bool value) { parameters[name] = value; }
         public bool GetBool(string name) => Get<bool>(name);
-        public void SetInteger(string name, int value) { Params[name] = value; }
+        public void SetInteger(string name, int value) { parameters[name] = value; }
         public int GetInteger(string name) => Get<int>(name);
-        public void SetFloat(string name, float value) { Params[name] = value; }
-        public float GetFloat(string name) => Get<float>(name);
-        public void SetTrigger(string name) { Params[name] = true; Triggers.Add(name); }
-        public void ResetTrigger(string name) { Params[name] = false; }
-
-        public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity)
-        {
-            Play(StringToHash(stateName), layer, normalizedTime);
-            CurrentState = stateName;
-        }
-
-        public void Play(int stateNameHash, int layer = -1, float normalizedTime = float.NegativeInfinity)
-        {
-            if (stateNameHash != stateHash) CurrentState = null;
-            stateHash = stateNameHash;
-            stateTime = float.IsNegativeInfinity(normalizedTime) ? 1 : normalizedTime;
-        }
-
-        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo(CurrentState, stateHash, stateTime);
+        public void SetTrigger(string name) { parameters[name] = true; Triggers.Add(name); }
+        public void Play(int stateNameHash, int layer = -1, float normalizedTime = float.NegativeInfinity) { }
+        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => default;
     }
-
 
     public class ParticleSystem : Component
     {
-        [SerializeField] bool m_ShapeEnabled = true;
-        [SerializeField] float m_Radius = 1;
-        public bool isPlaying { get; private set; }
-        public bool isPaused { get; private set; }
-        public int ClearCount { get; private set; }
-
-        public void Play(bool withChildren = true) { Each(withChildren, p => { p.isPlaying = true; p.isPaused = false; }); }
-        public void Stop(bool withChildren = true) { Each(withChildren, p => { p.isPlaying = false; p.isPaused = false; }); }
-        public void Pause(bool withChildren = true) { Each(withChildren, p => { if (p.isPlaying) { p.isPlaying = false; p.isPaused = true; } }); }
-        public void Clear(bool withChildren = true) { Each(withChildren, p => p.ClearCount++); }
-
-        void Each(bool withChildren, Action<ParticleSystem> act)
-        {
-            act(this);
-            if (withChildren)
-                foreach (ParticleSystem p in GetComponentsInChildren<ParticleSystem>())
-                    if (p != this) act(p);
-        }
-
-        public ShapeModule shape => new ShapeModule(this);
-
-        public struct ShapeModule
-        {
-            readonly ParticleSystem ps;
-            internal ShapeModule(ParticleSystem ps) { this.ps = ps; }
-            public bool enabled { get => ps.m_ShapeEnabled; set => ps.m_ShapeEnabled = value; }
-            public float radius { get => ps.m_Radius; set => ps.m_Radius = value; }
-        }
+        public void Play(bool withChildren = true) { }
+        public void Stop(bool withChildren = true) { }
+        public void Clear(bool withChildren = true) { }
+        public ShapeModule shape => default;
+        public struct ShapeModule { }
     }
 }

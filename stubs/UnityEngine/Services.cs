@@ -8,15 +8,14 @@ namespace UnityEngine.SceneManagement
 {
     public struct Scene
     {
-        internal Scene(string name, int buildIndex) { this.name = name; this.buildIndex = buildIndex; }
+        internal Scene(string name) { this.name = name; }
         public string name { get; }
-        public int buildIndex { get; }
     }
 
     public static class SceneManager
     {
         public static Scene GetActiveScene() => Host.active;
-        public static AsyncOperation LoadSceneAsync(string sceneName) => LoadSceneAsync(Host.scenes.FindIndex(s => s.name == sceneName));
+        public static AsyncOperation LoadSceneAsync(string sceneName) => LoadSceneAsync(Host.SceneIndex(sceneName));
         public static AsyncOperation LoadSceneAsync(int sceneBuildIndex)
         {
             if (sceneBuildIndex < 0 || sceneBuildIndex >= Host.scenes.Count)
