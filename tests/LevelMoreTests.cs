@@ -331,6 +331,8 @@ public class LevelMoreTests : GameTest
         cc.right = Make.Obj("Right", null, 30);
         cc.CloudCount = 3;
         Run("frames 1");
+        // Away from the right marker, where a cloud wraps back to the left.
+        cc.spawnedclouds.ForEach(c => c.transform.position = new Vector3(c.transform.position.x % 20f, 0, 0));
         var x = cc.spawnedclouds.Select(c => c.transform.position.x + 0.3f).ToArray();
         Run("frames 9");
         Assert.Equal(50, spin.transform.eulerAngles.z, 2);
