@@ -8,14 +8,7 @@ public class EnemyAndBranchTests : GameTest
 {
     static RootSystem System => UnityEngine.Object.FindObjectOfType<RootSystem>();
 
-    static void StartLevel(int world, int level)
-    {
-        SaveScript.AMD.SetLevel(world, level);
-        Host.LoadScene(world);
-        Run("wait 3.5");
-    }
-
-    static void Turn(Vector3 from, Vector3 to) { Drag(from, to); Run("button WaterMeterCenter", "button PlayButton", "wait 6"); }
+    static void Turn(Vector3 from, Vector3 to) { Drag(from, to); Turn(); }
 
     static void Drag(Vector3 a, Vector3 b) { Run(FormattableString.Invariant($"drag {a.x} {a.y} {b.x} {b.y}")); }
 
@@ -49,7 +42,7 @@ public class EnemyAndBranchTests : GameTest
         Drag(split + 0.2f * left, split + 1.5f * left);
         var branch = System.GetFirstPlannedBranch();
         Assert.True(Vector3.Dot(branch.transform.up, left) > 0.95f, "planned heading " + branch.transform.up);
-        Run("button WaterMeterCenter", "button PlayButton", "wait 6");
+        Turn();
         Assert.True(Vector3.Distance(branch.transform.position, split) > 1f);
         Assert.True(Vector3.Dot((branch.transform.position - split).normalized, left) > 0.95f, "grew to " + branch.transform.position);
     }

@@ -25,6 +25,20 @@ public abstract class GameTest : IDisposable
         return answer;
     }
 
+    // Loads world w at level l, as the level select does, and waits out the camera intro.
+    protected static void StartLevel(int world, int level)
+    {
+        SaveScript.AMD.SetLevel(world, level);
+        Host.LoadScene(world);
+        Run("wait 3.5");
+    }
+
+    // Taps the gauge, presses play and waits for the turn to end.
+    protected static void Turn()
+    {
+        Run("button WaterMeterCenter", "button PlayButton", "wait 6");
+    }
+
     // Restarts the program on the same save folder: everything in memory is dropped.
     protected void Restart()
     {

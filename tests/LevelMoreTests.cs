@@ -21,7 +21,7 @@ public class LevelMoreTests : GameTest
         Run("wait 3.5");
     }
 
-    static void Turn(string drag) { Run("drag " + drag, "button WaterMeterCenter", "button PlayButton", "wait 6"); }
+    static void Turn(string drag) { Run("drag " + drag); Turn(); }
 
     // Tiers cost one water each; two turns bring three (Water1 to Water3), then the tree grows.
     static GrowHeight Grown(int world, int tiers)

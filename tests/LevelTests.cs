@@ -13,15 +13,6 @@ public class LevelTests : GameTest
     static RootPath[] Roots => System.transform.parent.GetComponentsInChildren<RootPath>();
     static GameObject FailScreen => GameObject.Find("WinFailScreensCanvas").transform.GetChild(2).gameObject;
 
-    static void StartLevel(int world, int level)
-    {
-        SaveScript.AMD.SetLevel(world, level);
-        Host.LoadScene(world);
-        Run("wait 3.5");
-    }
-
-    static void Turn() { Run("button WaterMeterCenter", "button PlayButton", "wait 6"); }
-
     static void Drag(Vector3 a, float x, float y) { Run(FormattableString.Invariant($"drag {a.x} {a.y} {x} {y}")); }
 
     // Drags on from the end of the root's drawn path, or from its tip.
