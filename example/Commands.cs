@@ -12,9 +12,9 @@ using UnityEngine.UI;
 // The typed commands: each runs frames or inputs on the stand-in and returns the line it prints.
 public static class Commands
 {
-    const string Help = "commands: frames N, wait S, press X Y, move X Y, release, drag X1 Y1 X2 Y2, tap X Y, rclick X Y, key NAME [S], scroll D, button NAME, toggle NAME, slider NAME V, state";
+    const string Help = "commands: frames N, wait S, press X Y, move X Y, release, drag X1 Y1 X2 Y2, tap X Y, rclick X Y, touch X Y [X2 Y2], key NAME[+NAME] [S], scroll D, button NAME, toggle NAME, slider NAME V, state";
 
-    static readonly Dictionary<string, int> Args = new Dictionary<string, int> { { "frames", 1 }, { "wait", 1 }, { "press", 2 }, { "move", 2 }, { "tap", 2 }, { "rclick", 2 }, { "drag", 4 }, { "key", 1 }, { "scroll", 1 }, { "button", 1 }, { "toggle", 1 }, { "slider", 2 } };
+    static readonly Dictionary<string, int> Args = new Dictionary<string, int> { { "frames", 1 }, { "wait", 1 }, { "press", 2 }, { "move", 2 }, { "tap", 2 }, { "rclick", 2 }, { "touch", 2 }, { "drag", 4 }, { "key", 1 }, { "scroll", 1 }, { "button", 1 }, { "toggle", 1 }, { "slider", 2 } };
 
     public static string Run(string line)
     {
@@ -57,19 +57,20 @@ public static class Commands
                 Host.Step(1);
                 return "dragged " + a[1] + " " + a[2] + " to " + a[3] + " " + a[4];
             case "key":
-                KeyCode key;
-                if (!Enum.TryParse(a[1], true, out key))
-                    return "no key named " + a[1];
-                // Arrow keys also drive the default "Horizontal"/"Vertical" axes, as the engine's input manager does.
-                int arrow = Array.IndexOf(new[] { KeyCode.LeftArrow, KeyCode.RightArrow, KeyCode.DownArrow, KeyCode.UpArrow }, key);
-                string axis = arrow < 0 ? null : arrow < 2 ? "Horizontal" : "Vertical";
-                Host.SetKey(key, true);
-                if (axis != null) Host.SetAxis(axis, arrow % 2 == 0 ? -1 : 1);
+                var keys = new List<KeyCode>();
+                foreach (string name in a[1].Split('+'))
+                    if (Enum.TryParse(name, true, out KeyCode key)) keys.Add(key); else return "no key named " + name;
+                keys.ForEach(k => Host.SetKey(k, true));
                 if (a.Length > 2) Host.RunSeconds(F(a[2])); else Host.Step(1);
-                Host.SetKey(key, false);
-                if (axis != null) Host.SetAxis(axis, 0);
+                keys.ForEach(k => Host.SetKey(k, false));
                 Host.Step(1);
-                return "pressed key " + key;
+                return "pressed key " + string.Join("+", keys);
+            case "touch":
+                // Fingers at the world points for one frame; touches in frames that follow each other make one gesture.
+                Host.SetTouches(Enumerable.Range(0, a.Length / 2).Select(i => (Vector2)Camera.main.WorldToScreenPoint(new Vector3(F(a[2 * i + 1]), F(a[2 * i + 2]), 0))).ToArray());
+                Host.Step(1);
+                Host.SetTouches();
+                return "touched " + string.Join(" ", a.Skip(1));
             case "scroll":
                 Host.SetAxis("Mouse ScrollWheel", F(a[1]));
                 Host.Step(1);

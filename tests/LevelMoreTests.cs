@@ -91,22 +91,23 @@ public class LevelMoreTests : GameTest
     }
 
     [Fact]
-    public void L14_ScrollZoomsWithinBoundsArrowsOrbitAltOneStoresTheView()
+    public void L14_ScrollAndPinchZoomWithinBoundsArrowsAndTwoFingersOrbitAltOneStoresTheView()
     {
         Level(2, 1);
         Host.SetAxis("Mouse ScrollWheel", 1);
         Run("wait 1");
         Host.SetAxis("Mouse ScrollWheel", 0);
         Assert.Equal(3, Camera.main.orthographicSize, 3);
-        Host.SetAxis("Horizontal", 1);
-        Run("wait 0.5");
-        Host.SetAxis("Horizontal", 0);
+        Run("key RightArrow 0.5");
         Assert.Equal(345, Camera.main.transform.eulerAngles.z, 0);
+        Run("touch -1 9 1 9", "touch -0.5 9 0.5 9"); // pinched in by 180 pixels
+        Assert.Equal(5.4f, Camera.main.orthographicSize, 3);
+        Run("frames 1", "touch -1 9 1 9", "touch 0 9 2 9"); // both fingers sideways
+        Assert.Equal(349.8f, Camera.main.transform.eulerAngles.z, 1); // 97 pixels across the turned view, 1° per 20
         var said = new List<string>();
         var print = Host.Output;
         Host.Output = said.Add;
-        Host.SetKey(KeyCode.LeftAlt, true);
-        Run("key Alpha1");
+        Run("key LeftAlt+Alpha1");
         Host.Output = print;
         Assert.Contains("Saved!", said);
     }

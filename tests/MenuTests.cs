@@ -49,10 +49,7 @@ public class MenuTests : GameTest
         Run("button StartButton", "key UpArrow", "key UpArrow", "wait 2");
         Assert.Equal(2, Guide.CurrentMountNo);
         Assert.Equal(90, Camera.main.transform.position.y, 0); // world n's mount is at y 30n
-        Host.SetTouches(new Touch { deltaPosition = new Vector2(0, 80) });
-        Run("frames 1");
-        Host.SetTouches();
-        Run("frames 1", "button Select1-1");
+        Run("touch 0 88", "touch 0 90", "button Select1-1"); // a swipe up, 108 pixels in a frame
         Assert.Equal(1, Guide.CurrentMountNo);
         Assert.True(Level(0).LevelBox.activeSelf);
     }

@@ -16,7 +16,7 @@ namespace UnityEngine
         static string dataPath = Path.Combine(Path.GetTempPath(), "unity-stand-in");
         public static string DataPath { get => dataPath; set { dataPath = value; PlayerPrefs.store = null; } }
         public static Action<string> Output = Console.WriteLine;
-        public static float FrameTime { get; set; } = 1f / 60;
+        public static float FrameTime { get; } = 1f / 60;
         public static bool QuitRequested { get; internal set; }
         public static int Frame { get; private set; }
         public static int Vibrations { get; internal set; }
@@ -70,7 +70,8 @@ namespace UnityEngine
         public static void SetMouseButton(int button, bool held) => Input.Set(KeyCode.Mouse0 + button, held);
         public static void SetKey(KeyCode key, bool held) => Input.Set(key, held);
         public static void SetAxis(string name, float value) => Input.axes[name] = value;
-        public static void SetTouches(params Touch[] touches) => Input.touches = touches ?? new Touch[0];
+        // Fingers held down at these screen points from the next frame on; none lifts them all.
+        public static void SetTouches(params Vector2[] screenPoints) => Input.fingers = screenPoints;
 
         static void RunFrame()
         {

@@ -1,16 +1,12 @@
 // Stand-in for the Unity engine, which is not rebuilt here: Input (fed by Host), KeyCode, Touch, Time, Screen.
 using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine
 {
     public enum KeyCode
     {
-        None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32,
-        Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-        A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-        UpArrow = 273, DownArrow, RightArrow, LeftArrow,
-        RightShift = 303, LeftShift, RightControl, LeftControl, RightAlt, LeftAlt,
-        Mouse0 = 323, Mouse1, Mouse2
+        Alpha1 = 49, D = 100, UpArrow = 273, DownArrow, RightArrow, LeftArrow, LeftAlt = 308, Mouse0 = 323, Mouse1
     }
 
     public struct Touch
@@ -22,7 +18,8 @@ namespace UnityEngine
     public static class Input
     {
         internal static Vector3 mouse;
-        internal static Touch[] touches = new Touch[0];
+        internal static Vector2[] fingers = new Vector2[0];
+        static Touch[] touches = new Touch[0];
         internal static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
         static readonly HashSet<KeyCode> held = new HashSet<KeyCode>();
         static HashSet<KeyCode> pressed = new HashSet<KeyCode>(), released = new HashSet<KeyCode>(), down = new HashSet<KeyCode>(), up = new HashSet<KeyCode>();
@@ -38,10 +35,13 @@ namespace UnityEngine
             (up, released) = (released, up);
             pressed.Clear();
             released.Clear();
+            // A finger's change since the last frame; one that has just come down has none.
+            touches = fingers.Select((p, i) => new Touch { position = p, deltaPosition = i < touches.Length ? p - touches[i].position : Vector2.zero }).ToArray();
         }
         internal static void Reset()
         {
             mouse = default;
+            fingers = new Vector2[0];
             touches = new Touch[0];
             axes.Clear(); held.Clear(); pressed.Clear(); released.Clear(); down.Clear(); up.Clear();
         }
@@ -52,7 +52,10 @@ namespace UnityEngine
         public static bool GetMouseButtonUp(int button) => up.Contains(KeyCode.Mouse0 + button);
         public static bool GetKey(KeyCode key) => held.Contains(key);
         public static bool GetKeyDown(KeyCode key) => down.Contains(key);
-        public static float GetAxis(string axisName) => axes.TryGetValue(axisName, out float v) ? v : 0;
+        // The default input manager's "Horizontal" and "Vertical" come from the arrow keys.
+        public static float GetAxis(string axisName) => axisName == "Horizontal" ? Keys(KeyCode.LeftArrow, KeyCode.RightArrow)
+            : axisName == "Vertical" ? Keys(KeyCode.DownArrow, KeyCode.UpArrow) : axes.TryGetValue(axisName, out float v) ? v : 0;
+        static float Keys(KeyCode minus, KeyCode plus) => (held.Contains(plus) ? 1 : 0) - (held.Contains(minus) ? 1 : 0);
         public static int touchCount => touches.Length;
         public static Touch GetTouch(int index) => touches[index];
     }

@@ -58,7 +58,6 @@ namespace UnityEngine
     public struct RaycastHit2D
     {
         public Collider2D collider { get; internal set; }
-        public Vector2 point { get; internal set; }
         public float distance { get; internal set; }
         public Transform transform => collider ? collider.transform : null;
     }
@@ -105,7 +104,7 @@ namespace UnityEngine
                     float m = (a + first) / 2;
                     if (F(m) <= 0) first = m; else a = m;
                 }
-                hits.Add(new RaycastHit2D { collider = c, point = o + d * first, distance = first });
+                hits.Add(new RaycastHit2D { collider = c, distance = first });
             }
             return hits.OrderBy(h => h.distance).ToArray();
         }

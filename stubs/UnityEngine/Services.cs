@@ -43,7 +43,7 @@ namespace UnityEngine
         static Dictionary<string, string> Store => store ?? Load();
         internal static Dictionary<string, string> Load() => store = File.Exists(FilePath)
             ? JsonSerializer.Deserialize<Dictionary<string, string>>(File.ReadAllText(FilePath)) : new Dictionary<string, string>();
-        static void Put(string key, string value) { Store[key] = value; Save(); }
+        static void Put(string key, string value) => Store[key] = value;
         static string Get(string key, char type) => Store.TryGetValue(key, out string v) && v[0] == type ? v.Substring(2) : null;
 
         public static void SetInt(string key, int value) => Put(key, "i:" + value.ToString(CultureInfo.InvariantCulture));

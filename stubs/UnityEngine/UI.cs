@@ -4,7 +4,7 @@ using UnityEngine.Events;
 
 namespace UnityEngine
 {
-    public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
+    public enum RenderMode { ScreenSpaceOverlay, WorldSpace }
 
     public class Canvas : Behaviour
     {
@@ -35,16 +35,12 @@ namespace UnityEngine.UI
     {
         [SerializeField] bool m_Interactable = true;
         public bool interactable { get => m_Interactable; set => m_Interactable = value; }
-        protected bool Usable => enabled && gameObject.activeInHierarchy && m_Interactable;
     }
 
     public class Button : Selectable
     {
         [Serializable] public class ButtonClickedEvent : UnityEvent { }
         public ButtonClickedEvent onClick = new ButtonClickedEvent();
-
-        // A user's click: fires onClick only when the button is active, enabled and interactable.
-        public void Click() { if (Usable) onClick.Invoke(); }
     }
 
     public class Toggle : Selectable
@@ -58,19 +54,16 @@ namespace UnityEngine.UI
             get => m_IsOn;
             set { if (m_IsOn == value) return; m_IsOn = value; onValueChanged.Invoke(value); }
         }
-
-        // A user's click flips isOn when the toggle is usable.
-        public void Click() { if (Usable) isOn = !isOn; }
     }
 
     public class Slider : Selectable
     {
         [Serializable] public class SliderEvent : UnityEvent<float> { }
         public SliderEvent onValueChanged = new SliderEvent();
-        [SerializeField] float m_MinValue, m_MaxValue = 1, m_Value;
+        [SerializeField] float m_MinValue = 0, m_MaxValue = 1, m_Value;
         [SerializeField] bool m_WholeNumbers;
 
-        public float minValue { get => m_MinValue; set { m_MinValue = value; Set(m_Value); } }
+        public float minValue => m_MinValue;
         public float maxValue { get => m_MaxValue; set { m_MaxValue = value; Set(m_Value); } }
         public bool wholeNumbers { get => m_WholeNumbers; set { m_WholeNumbers = value; Set(m_Value); } }
         public float value { get => m_Value; set => Set(value); }
