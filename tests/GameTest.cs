@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -47,7 +48,7 @@ public abstract class GameTest : IDisposable
         GameUtilities.SetGameControlsLocked(false);
         typeof(TurnController).GetProperty("WorldPhase").GetSetMethod(true).Invoke(null, new object[] { false });
         VibrateDevice.enableVibration = true;
-        SaveScript.Reload();
+        typeof(SaveScript).GetField("amd", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         Scenes.Register();
     }
 

@@ -392,10 +392,9 @@ public class LevelMoreTests : GameTest
         Make.Obj<ProgressScriptTest>("Progress", null, -2).gameObject.AddComponent<BoxCollider2D>();
         Make.Obj<ResetDeath>("ResetDeath", null, 2).gameObject.AddComponent<BoxCollider2D>();
         Run("tap -2 0", "tap -2 0");
-        SaveScript.Reload();
         Assert.Equal(new[] { 3, 2, 2 }, new[] { SaveScript.AMD.WhichLevel, SaveScript.AMD.NoOfTokens, SaveScript.AMD.HighestCompletedLevel });
         Run("tap 2 0");
-        SaveScript.Reload();
+        Restart();
         Assert.Equal(new[] { 3, 0, 2 }, new[] { SaveScript.AMD.WhichLevel, SaveScript.AMD.NoOfTokens, SaveScript.AMD.HighestCompletedLevel });
     }
 

@@ -159,7 +159,7 @@ public class LevelTests : GameTest
         Assert.False(tree.T0_treeSprite.activeSelf);
         Assert.Equal(1, GameObject.Find("FaeriesFolder").transform.childCount);
         Assert.True(GameObject.Find("BronzeShine").activeSelf);
-        SaveScript.Reload();
+        Restart();
         Assert.Equal(1, SaveScript.AMD.Levels[3]);
     }
 

@@ -11,7 +11,6 @@ public class RootSystem : MonoBehaviour
     public class UnconfirmedBranch
     {
         public RootPath NewRootBranch;
-        public RootPath Root;               // the root it was planned from
         public Vector3 SplitPos;
         public RootCollider SplitCollider;  // its root now is the segment to split
     }
@@ -152,7 +151,7 @@ public class RootSystem : MonoBehaviour
         direction.z = 0;
         RootPath branch = newRoot(splitPos, direction == Vector3.zero ? Vector3.down : direction);
         branch.SetUpNewInstance(this, resourceManager);
-        branch.PlannedBranch = new UnconfirmedBranch { NewRootBranch = branch, Root = root, SplitPos = splitPos, SplitCollider = collider };
+        branch.PlannedBranch = new UnconfirmedBranch { NewRootBranch = branch, SplitPos = splitPos, SplitCollider = collider };
         plannedBranches.Add(branch.PlannedBranch);
         AudioPlayer.instance.PlaySFX(AudioPlayer.InGameSFX.MakeBranch);
         return branch;

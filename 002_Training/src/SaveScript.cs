@@ -37,14 +37,6 @@ public class SaveScript
         File.WriteAllText(FilePath, JsonUtility.ToJson(AMD));
     }
 
-    /// <summary>
-    /// Drops the cached save so the next use of AMD reads the file again.
-    /// </summary>
-    public static void Reload()
-    {
-        amd = null;
-    }
-
     public void NewGame()
     {
         Levels = new int[9];
