@@ -6,11 +6,7 @@ using Xunit;
 // Hold-to-branch, branching in a turned level, growing enemies and Corruption, recording an enemy path.
 public class EnemyAndBranchTests : GameTest
 {
-    static RootSystem System => UnityEngine.Object.FindObjectOfType<RootSystem>();
-
     static void Turn(Vector3 from, Vector3 to) { Drag(from, to); Turn(); }
-
-    static void Drag(Vector3 a, Vector3 b) { Run(FormattableString.Invariant($"drag {a.x} {a.y} {b.x} {b.y}")); }
 
     // A level-local point of level 2, which is turned -120° about the world centre.
     static Vector3 Level2(float x, float y) { return Quaternion.Euler(0, 0, -120) * new Vector3(x, y); }
@@ -21,11 +17,11 @@ public class EnemyAndBranchTests : GameTest
         StartLevel(2, 1);
         Turn(new Vector3(0, 9), new Vector3(0, 8.4f));
         Turn(new Vector3(0, 8.99f), new Vector3(0, 7.3f));
-        System.HoldToBranch = true;
+        RootSystem.HoldToBranch = true;
         Run("drag 0 8.2 -1 8.2");
-        Assert.Null(System.GetFirstPlannedBranch());
+        Assert.Null(RootSystem.GetFirstPlannedBranch());
         Run("press 0 8.2", "wait 1", "move -0.6 8.2", "move -1.5 8.2", "release");
-        var branch = System.GetFirstPlannedBranch();
+        var branch = RootSystem.GetFirstPlannedBranch();
         Assert.InRange(branch.pathPoints.Last().transform.position.x, -1.3f, -1.1f);
         Assert.True(branch.deletePathButton.activeSelf);
         Assert.NotNull(branch.trajectoryControlArrow);
@@ -37,10 +33,10 @@ public class EnemyAndBranchTests : GameTest
     {
         StartLevel(1, 2);
         Turn(Level2(0, 9), Level2(0, 8.4f));
-        Turn(System.transform.parent.GetComponentInChildren<RootPath>().transform.position, Level2(0, 7.3f));
+        Turn(RootSystem.transform.parent.GetComponentInChildren<RootPath>().transform.position, Level2(0, 7.3f));
         Vector3 split = Level2(0, 8.19f), left = Level2(-1, 0);
         Drag(split + 0.2f * left, split + 1.5f * left);
-        var branch = System.GetFirstPlannedBranch();
+        var branch = RootSystem.GetFirstPlannedBranch();
         Assert.True(Vector3.Dot(branch.transform.up, left) > 0.95f, "planned heading " + branch.transform.up);
         Turn();
         Assert.True(Vector3.Distance(branch.transform.position, split) > 1f);

@@ -26,11 +26,17 @@ public abstract class GameTest : IDisposable
         return answer;
     }
 
-    // Loads world w at level l, as the level select does, and waits out the camera intro.
-    protected static void StartLevel(int world, int level)
+    protected static RootSystem RootSystem => UnityEngine.Object.FindObjectOfType<RootSystem>();
+
+    protected static void Drag(Vector3 a, Vector3 b) { Run(FormattableString.Invariant($"drag {a.x} {a.y} {b.x} {b.y}")); }
+
+    // Loads world w at level l (cost > 0: every tier costs that much), as the level select does, and waits out the camera intro.
+    protected static void StartLevel(int world, int level, int cost = 0)
     {
         SaveScript.AMD.SetLevel(world, level);
         Host.LoadScene(world);
+        if (cost > 0)
+            UnityEngine.Object.FindObjectOfType<GrowHeight>().SetTierCosts(cost, cost, cost);
         Run("wait 3.5");
     }
 

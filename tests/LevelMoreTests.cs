@@ -6,27 +6,17 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-// Jobs L11-L21 of shared/JOBS.md, then the rules they rest on.
+// Jobs L11-L21, then the rules they rest on.
 public class LevelMoreTests : GameTest
 {
     static readonly Color Blue = new Color(0.2f, 0.4f, 1f);
-
-    // Loads world w at level l (cost > 0: every tier costs that much) and waits out the camera intro.
-    static void Level(int w, int l, int cost = 0)
-    {
-        SaveScript.AMD.SetLevel(w, l);
-        Host.LoadScene(w);
-        if (cost > 0)
-            Object.FindObjectOfType<GrowHeight>().SetTierCosts(cost, cost, cost);
-        Run("wait 3.5");
-    }
 
     static void Turn(string drag) { Run("drag " + drag); Turn(); }
 
     // Tiers cost one water each; two turns bring three (Water1 to Water3), then the tree grows.
     static GrowHeight Grown(int world, int tiers)
     {
-        Level(world, 1, 1);
+        StartLevel(world, 1, 1);
         Turn("0 9 0 8.5");
         Turn("0 8.99 0 6.2");
         for (int i = 0; i < tiers; i++)
@@ -50,24 +40,9 @@ public class LevelMoreTests : GameTest
     }
 
     [Fact]
-    public void L11_RunningDryAtTierZeroShowsTheFailScreen()
-    {
-        Level(2, 1);
-        Turn("0 9 1 9.5");
-        Turn("0.02 9 0.5 9.5");
-        Turn("0.5 9.5 0.8 9.8");
-        Assert.False(Screen(2).gameObject.activeSelf);
-        Turn("0.67 9.67 0.9 9.9");
-        var lose = Screen(2).GetComponent<LoseScreenText>();
-        Assert.True(lose.gameObject.activeSelf && Screen(0).gameObject.activeSelf);
-        Assert.Contains(lose.TextBox.text, lose.TextOptions);
-        Assert.Equal(1, lose.tree.GetInteger("tree"));
-    }
-
-    [Fact]
     public void L12_PauseResumeAndQuit()
     {
-        Level(2, 1);
+        StartLevel(2, 1);
         Run("button PauseButton");
         Assert.Equal(0, Time.timeScale);
         Run("button ResumeButton");
@@ -82,6 +57,7 @@ public class LevelMoreTests : GameTest
         Grown(1, 2);
         Run("button NextLevelButton", "wait 3");
         Assert.Equal("VICTREE!", Screen(1).GetComponent<WinScreenText>().TextBox.text);
+        Assert.Equal(1, SaveScript.AMD.HighestCompletedLevel); // level 1-2 unlocked
         Run("button NextButton");
         var old = Object.FindObjectOfType<TutorialController>();
         Assert.True(old.branchingTut.enabled && !old.GetComponent<WaterTutorial>().enabled);
@@ -93,7 +69,7 @@ public class LevelMoreTests : GameTest
     [Fact]
     public void L14_ScrollAndPinchZoomWithinBoundsArrowsAndTwoFingersOrbitAltOneStoresTheView()
     {
-        Level(2, 1);
+        StartLevel(2, 1);
         Host.SetAxis("Mouse ScrollWheel", 1);
         Run("wait 1");
         Host.SetAxis("Mouse ScrollWheel", 0);
@@ -116,7 +92,7 @@ public class LevelMoreTests : GameTest
     public void L15_PersistentTokenBecomesWaterThisTurn()
     {
         SaveScript.AMD.NoOfTokens = 2;
-        Level(2, 1);
+        StartLevel(2, 1);
         Run("button PersistentTokenButton");
         var rm = Object.FindObjectOfType<ResourceManager>();
         Assert.Equal(new[] { 1, 1, 1 }, new[] { rm.waterTokens, rm.previewWaterTokensRemaining, SaveScript.AMD.NoOfTokens });
@@ -125,7 +101,7 @@ public class LevelMoreTests : GameTest
     [Fact]
     public void L16_WaterTutorialPromptsAndTextboxMinimiseMaximiseAndToggle()
     {
-        Level(1, 1);
+        StartLevel(1, 1);
         var tc = Object.FindObjectOfType<TutorialController>();
         Assert.True(tc.GetComponent<WaterTutorial>().enabled && !tc.branchingTut.enabled && !tc.rockSmashingTut.enabled);
         Assert.StartsWith("Tap and drag", Text("TutorialText"));
@@ -304,19 +280,24 @@ public class LevelMoreTests : GameTest
     [Fact]
     public void L20_RootParticlesRunAlongTheRootsOnceTheTreeCanGrow()
     {
-        Level(2, 1);
+        StartLevel(2, 1);
         Turn("0 9 0 8.5");
         Assert.Null(Object.FindObjectOfType<RootParticle>());
         Turn("0 8.99 0 6.2");
-        // Particles are fired 0.15-0.35 s apart and can all have run off the root.
-        var particle = Object.FindObjectOfType<RootParticle>();
-        for (int i = 0; i < 30 && particle == null; i++)
+        // Particles are fired 0.15-0.35 s apart; each one seen in two frames has moved up the root, towards the tree.
+        int moved = 0;
+        for (int i = 0; i < 30; i++)
         {
+            var particle = Object.FindObjectOfType<RootParticle>();
+            float y = particle == null ? 0 : particle.transform.position.y;
             Run("frames 1");
-            particle = Object.FindObjectOfType<RootParticle>();
+            if (particle == null)
+                continue;
+            Assert.Equal(0, particle.transform.position.x, 2);
+            Assert.True(particle.transform.position.y > y);
+            moved++;
         }
-        Assert.Equal(0, particle.transform.position.x, 2);
-        Assert.InRange(particle.transform.position.y, 6.2f, 9.01f);
+        Assert.True(moved > 0);
     }
 
     [Fact]
@@ -413,7 +394,7 @@ public class LevelMoreTests : GameTest
     [Fact]
     public void L12_MenuFromAPausedLevelResetsTheTimeScaleAndLoadsTheMenu()
     {
-        Level(2, 1);
+        StartLevel(2, 1);
         Run("button PauseButton", "button MenuButton");
         Assert.Equal(1, Time.timeScale);
         Assert.True(GameObject.Find("LoadingScreen").activeSelf);
@@ -424,7 +405,7 @@ public class LevelMoreTests : GameTest
     [Fact]
     public void L12_RestartReloadsTheLevelOnTheNextFrame()
     {
-        Level(2, 1);
+        StartLevel(2, 1);
         Turn("0 9 0 8.5");
         Assert.Equal(1, Object.FindObjectOfType<TurnController>().TurnNumber);
         Run("button RestartButton");

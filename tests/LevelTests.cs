@@ -7,19 +7,16 @@ using Xunit;
 // A level of world 2 (no tutorial); level 1's layout is in world space (see WorldScene.Build).
 public class LevelTests : GameTest
 {
-    static RootSystem System => UnityEngine.Object.FindObjectOfType<RootSystem>();
     static ResourceManager Water => UnityEngine.Object.FindObjectOfType<ResourceManager>();
     static ButtonGauge Gauge => UnityEngine.Object.FindObjectOfType<ButtonGauge>();
-    static RootPath[] Roots => System.transform.parent.GetComponentsInChildren<RootPath>();
+    static RootPath[] Roots => RootSystem.transform.parent.GetComponentsInChildren<RootPath>();
     static GameObject FailScreen => GameObject.Find("WinFailScreensCanvas").transform.GetChild(2).gameObject;
-
-    static void Drag(Vector3 a, float x, float y) { Run(FormattableString.Invariant($"drag {a.x} {a.y} {x} {y}")); }
 
     // Drags on from the end of the root's drawn path, or from its tip.
     static void DrawTo(float x, float y)
     {
         var r = Roots[0];
-        Drag(r.pathPoints.Count > 0 ? r.pathPoints.Last().transform.position : r.transform.position, x, y);
+        Drag(r.pathPoints.Count > 0 ? r.pathPoints.Last().transform.position : r.transform.position, new Vector3(x, y));
     }
 
     static void TapRedX()
@@ -47,7 +44,6 @@ public class LevelTests : GameTest
     [Fact]
     public void L1_LevelStartZoomsInWithControlsLockedFacingTheLevel()
     {
-        GameUtilities.SetGameControlsLocked(false); // a static: an earlier test may leave it set
         SaveScript.AMD.SetLevel(2, 3);
         Host.LoadScene(2);
         Run("wait 1");
@@ -112,7 +108,7 @@ public class LevelTests : GameTest
         Assert.True(TurnController.WorldPhase);
         Run("wait 6");
         Assert.False(TurnController.WorldPhase);
-        Assert.Equal(1, System.GetComponent<TurnController>().TurnNumber);
+        Assert.Equal(1, RootSystem.GetComponent<TurnController>().TurnNumber);
         Assert.Equal(2, Roots[0].GetRootPoints().Length);
         Assert.Equal(6.5f, mole.position.y, 2);
         Assert.Equal(1, Water.waterTokens);
@@ -120,7 +116,7 @@ public class LevelTests : GameTest
     }
 
     [Fact]
-    public void L4_L5_WaterShrinksEachTurnAndVanishesWhenEmptyThenADryTurnAtTierZeroFails()
+    public void L4_L5_L11_WaterShrinksEachTurnAndVanishesWhenEmptyThenADryTurnAtTierZeroShowsTheFailScreen()
     {
         FirstTurn();
         var water1 = GameObject.Find("Water1").GetComponent<Resource>();
@@ -133,7 +129,10 @@ public class LevelTests : GameTest
         }
         Assert.False(water1.gameObject.activeSelf);
         Assert.Equal(0, Water.waterTokens);
-        Assert.True(FailScreen.activeSelf);
+        Assert.True(FailScreen.activeSelf && GameObject.Find("DialogHolder") != null);
+        var lose = FailScreen.GetComponent<LoseScreenText>();
+        Assert.Contains(lose.TextBox.text, lose.TextOptions);
+        Assert.Equal(1, lose.tree.GetInteger("tree"));
     }
 
     [Fact]
@@ -152,7 +151,7 @@ public class LevelTests : GameTest
     {
         DownToWater2();
         Run("button GrowButton", "wait 2");
-        var tree = System.GetComponent<GrowHeight>();
+        var tree = RootSystem.GetComponent<GrowHeight>();
         Assert.Equal(1, tree.currTierIndex);
         Assert.Equal(0f, Water.previewDistRemaining);
         Assert.True(tree.T1_treeSprite.activeSelf);
@@ -168,7 +167,7 @@ public class LevelTests : GameTest
     {
         DownToWater2();
         Run("drag 0 8.2 -1 8.2");
-        var branch = System.GetFirstPlannedBranch();
+        var branch = RootSystem.GetFirstPlannedBranch();
         var split = branch.transform.position;
         Turn();
         var old = Roots.Single(r => r.IsFrozen);
@@ -189,7 +188,7 @@ public class LevelTests : GameTest
         Turn();
         Run("drag 0 8.8 -1 8.8");
         Assert.Equal(3, Roots.Length);
-        Assert.Null(System.GetFirstPlannedBranch());
+        Assert.Null(RootSystem.GetFirstPlannedBranch());
     }
 
     [Fact]
@@ -202,7 +201,7 @@ public class LevelTests : GameTest
         Assert.Equal(10f, Water.previewDistRemaining, 3);
         Assert.Single(Roots);
         Run("drag 0 8.6 1 8.6");
-        Assert.NotNull(System.GetFirstPlannedBranch());
+        Assert.NotNull(RootSystem.GetFirstPlannedBranch());
     }
 
     [Fact]
@@ -213,7 +212,7 @@ public class LevelTests : GameTest
         Run("drag 0 8.99 -1.5 8.99");
         var end = root.pathPoints.Last().transform;
         Assert.Equal(8.99f, end.position.y, 2);
-        Drag(root.trajectoryControlArrow.transform.position, -3f, 10.5f);
+        Drag(root.trajectoryControlArrow.transform.position, new Vector3(-3f, 10.5f));
         Assert.True(end.position.y > 9.1f, "end at " + end.position);
     }
 

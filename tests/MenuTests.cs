@@ -66,7 +66,7 @@ public class MenuTests : GameTest
         Assert.True(Level(1).LevelBox.activeSelf);
         Run("button Select1-2");
         Assert.False(Level(1).LevelBox.activeSelf);
-        Assert.True(MenuSound(AudioPlayer.MenuSFX.CloseWorldSegment).isPlaying);
+        Assert.Equal(2, MenuSound(AudioPlayer.MenuSFX.CloseWorldSegment).PlayCount); // level 1-1 closed first
     }
 
     [Fact]
