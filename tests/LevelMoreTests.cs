@@ -119,6 +119,8 @@ public class LevelMoreTests : GameTest
         Run("button PersistentTokenButton");
         var rm = Object.FindObjectOfType<ResourceManager>();
         Assert.Equal(new[] { 1, 1, 1 }, new[] { rm.waterTokens, rm.previewWaterTokensRemaining, SaveScript.AMD.NoOfTokens });
+        Restart();
+        Assert.Equal(1, SaveScript.AMD.NoOfTokens);
     }
 
     [Fact]
@@ -136,7 +138,10 @@ public class LevelMoreTests : GameTest
         Run("button CloseButton");
         Assert.False(box.IsMinimized);
         Run("toggle TutorialToggle");
-        Assert.True(box.IsMinimized && !tc.GetComponent<WaterTutorial>().tutorialActive);
+        Assert.True(box.IsMinimized && !tc.GetComponent<WaterTutorial>().tutorialActive && !tc.branchingTut.HelperButt.activeSelf);
+        Level(1, 2);
+        Run("toggle TutorialToggle", "toggle TutorialToggle");
+        Assert.True(Object.FindObjectOfType<TutorialController>().branchingTut.tutorialActive);
     }
 
     // The objects OldTutorial finds by name; the trace path passes the waters "1" and "2".
@@ -427,8 +432,10 @@ public class LevelMoreTests : GameTest
         Level(2, 1);
         Turn("0 9 0 8.5");
         Assert.Equal(1, Object.FindObjectOfType<TurnController>().TurnNumber);
-        Run("button RestartButton");
+        Run("button PauseButton", "button RestartButton");
         Assert.Equal(0, Object.FindObjectOfType<TurnController>().TurnNumber);
+        Run("wait 3.5");
+        Assert.True(Time.timeScale == 1 && !GameUtilities.GameControlsLocked);
     }
 
     [Fact]

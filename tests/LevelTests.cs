@@ -201,8 +201,11 @@ public class LevelTests : GameTest
         TapRedX();
         Assert.Equal(10f, Water.previewDistRemaining, 3);
         Assert.Single(Roots);
-        Run("drag 0 8.6 1 8.6");
+        // Towards the unbreakable rock: no path, the red X on the branch's start.
+        Run("press 0 8.2", "move 2.6 3", "release");
         Assert.NotNull(System.GetFirstPlannedBranch());
+        TapRedX();
+        Assert.Single(Roots);
     }
 
     [Fact]

@@ -84,6 +84,7 @@ public class GameController : MonoBehaviour
 
     public void RestartLevel()
     {
+        GameObject.Find("WorldManager").GetComponent<WorldManager>().PrepareSceneForTransition();
         string activeSceneName = SceneManager.GetActiveScene().name;
         StartCoroutine(loadScene(activeSceneName, 0));
     }

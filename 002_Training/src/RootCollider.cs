@@ -94,9 +94,9 @@ public class RootCollider : MonoBehaviour
     branchPath.CalculatePath(clickedPoint);
     if (branchPath.deletePathButton != null)
     {
-        // The delete button is placed a quarter of the way along the trace path's children. This
-        // assumes the trace path has at least one child.
-        Vector3 v = branchPath.tracePath.transform.GetChild(branchPath.tracePath.transform.childCount / 4).transform.position;
+        // The delete button is placed a quarter of the way along the trace path's children, or just
+        // in front of the branch's start while a rock keeps the trace empty.
+        Vector3 v = branchPath.tracePath.transform.childCount > 0 ? branchPath.tracePath.transform.GetChild(branchPath.tracePath.transform.childCount / 4).transform.position : branchPath.transform.position + new Vector3(0, 0, -.01f);
         branchPath.deletePathButton.transform.position = v;
     }
   }
@@ -160,7 +160,7 @@ public class RootCollider : MonoBehaviour
         branchPath.CalculatePath(clickedPoint);
         if (branchPath.deletePathButton != null)
         {
-            Vector3 v = branchPath.tracePath.transform.GetChild(branchPath.tracePath.transform.childCount / 4).transform.position;
+            Vector3 v = branchPath.tracePath.transform.childCount > 0 ? branchPath.tracePath.transform.GetChild(branchPath.tracePath.transform.childCount / 4).transform.position : branchPath.transform.position + new Vector3(0, 0, -.01f);
             branchPath.deletePathButton.transform.position =  v;
         }
         // The spin marker is removed once the path has more than one point and is only respawned

@@ -85,13 +85,14 @@ public class SaveScript
     }
 
     /// <summary>
-    /// Takes one token when any is held; returns how many were taken.
+    /// Takes one token when any is held and saves; returns how many were taken.
     /// </summary>
     public int TakeToken(ResourceTypes type)
     {
         if (type != ResourceTypes.Persistent || NoOfTokens <= 0)
             return 0;
         NoOfTokens--;
+        Save();
         return 1;
     }
 }

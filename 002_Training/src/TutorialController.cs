@@ -70,13 +70,12 @@ public class TutorialController : MonoBehaviour
 	}
 
     /// <summary>
-    /// Flips each tutorial's state separately, so they only stay in step if they start in the same
-    /// state.
+    /// Flips the state of the level's tutorial, the one enabled; the transition hands its state on.
     /// </summary>
     public void ToggleTutorialsOnOff()
     {
-        wt.ToggleTutorialActiveState();
-        branchingTut.ToggleTutorialActiveState();
-        rockSmashingTut.ToggleTutorialActiveState();
+        if (wt.enabled) wt.ToggleTutorialActiveState();
+        if (branchingTut.enabled) branchingTut.ToggleTutorialActiveState();
+        if (rockSmashingTut.enabled) rockSmashingTut.ToggleTutorialActiveState();
     }
 }
