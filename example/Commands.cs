@@ -170,7 +170,7 @@ public static class Commands
             L("gauge text '" + Safe(() => gauge.NumberTokens.text) + "', play button " + Safe(() => gauge.PlayButton.gameObject.activeInHierarchy) + ", grow button " + Safe(() => gauge.GrowButton.gameObject.activeInHierarchy));
         var gh = UnityEngine.Object.FindObjectOfType<GrowHeight>();
         if (gh != null)
-            L("tree tier " + gh.currTierIndex + ", next cost " + Safe(() => gh.CostToNextTier) + ", next-level button " + Safe(() => gh.nextLevelButton.GetComponent<Image>().enabled));
+            L("tree tier " + gh.currTierIndex + ", next cost " + Safe(() => gh.CostToNextTier) + ", next-level button " + Safe(() => gh.nextLevelButton.GetComponent<Image>().enabled) + ", tiers to win " + gh.TiersToUnlockNextLevel);
         var rs = UnityEngine.Object.FindObjectOfType<RootSystem>();
         if (rs != null)
         {
@@ -181,6 +181,16 @@ public static class Commands
             }
             L("planned branches " + Safe(() => ((ICollection)Field(rs, "plannedBranches")).Count) + ", hold to branch " + rs.HoldToBranch);
         }
+        var le = UnityEngine.Object.FindObjectOfType<LevelEditor>();
+        var dp = UnityEngine.Object.FindObjectOfType<DrawEnemyPath>();
+        if (le != null)
+            L("editor placed: " + string.Join(", ", ((Transform)Field(le, "resourceHolder")).Cast<Transform>().Select(t => t.name + " " + P(t.position))) + "; " + dp.name + " recorded: " + string.Join(" ", dp.PathPoints.Select(p => P(p.transform.position))));
+        var old = UnityEngine.Object.FindObjectOfType<OldTutorial>();
+        if (old != null)
+            L("old tutorial phase " + old.phaseNumber + " '" + GameObject.Find("TutorialText").GetComponent<Text>().text + "', banner " + (UnityEngine.Object.FindObjectOfType<Banner>() is Banner b ? string.Join(" ", b.GetComponentsInChildren<TextMesh>().Select(t => t.text)) : "hidden") + ", root line " + Safe(() => GameObject.FindGameObjectWithTag("RootCollider").GetComponent<LineRenderer>().enabled));
+        var cards = UnityEngine.Object.FindObjectOfType<CardTokenController>();
+        if (cards != null)
+            L("tree card " + (cards.transform.GetChild(0).GetComponent<Animator>().GetBool("T1") ? "open" : "closed") + ", water bars " + string.Concat(cards.GetComponentsInChildren<Image>().Where(i => i.name == "Bar").Select(i => i.color == Color.grey ? "-" : "o")) + ", need " + GameObject.Find("NeedFill").GetComponent<Image>().fillAmount);
         var screens = GameObject.Find("WinFailScreensCanvas");
         if (screens != null)
         {

@@ -11,6 +11,8 @@ public static class Scenes
         Host.RegisterScene("World1", () => WorldScene.Build(1));
         Host.RegisterScene("World2", () => WorldScene.Build(2));
         Host.RegisterScene("World3", () => WorldScene.Build(3));
+        Host.RegisterScene("LevelEditor", EditorScene.Build);
+        Host.RegisterScene("OldTutorial", OldTutorialScene.Build);
     }
 }
 

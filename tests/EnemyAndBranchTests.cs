@@ -18,10 +18,11 @@ public class EnemyAndBranchTests : GameTest
     [Fact]
     public void L7_HoldToBranchPlansOnlyAfterAHoldThenDrawsTheBranchWhileHeld()
     {
-        StartLevel(2, 1);
+        SaveScript.AMD.SetLevel(2, 1);
+        Host.LoadScene("LevelEditor");
+        Run("wait 3.5");
         Turn(new Vector3(0, 9), new Vector3(0, 8.4f));
         Turn(new Vector3(0, 8.99f), new Vector3(0, 7.3f));
-        System.HoldToBranch = true;
         Run("drag 0 8.2 -1 8.2");
         Assert.Null(System.GetFirstPlannedBranch());
         Run("press 0 8.2", "wait 1", "move -0.6 8.2", "move -1.5 8.2", "release");
@@ -70,9 +71,8 @@ public class EnemyAndBranchTests : GameTest
     public void L10_DrawEnemyPathRecordsANewPathHalfAUnitApartWhileTheButtonIsHeld()
     {
         SaveScript.AMD.SetLevel(2, 1);
-        Host.LoadScene(2);
+        Host.LoadScene("LevelEditor");
         var path = GameObject.Find("MolePath").GetComponent<DrawEnemyPath>();
-        path.Drawing = true;
         Run("wait 3.5", "press 3 6", "wait 0.05", "move 3 5.7", "wait 0.05", "move 3 5.3", "wait 0.05", "release", "move 3 4", "wait 0.05");
         Assert.Equal(new[] { 6.0, 5.3 }, path.PathPoints.Select(p => Math.Round(p.transform.position.y, 2)));
         Assert.Equal(2, path.transform.childCount);

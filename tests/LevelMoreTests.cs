@@ -9,8 +9,6 @@ using Xunit;
 // Jobs L11-L21 of shared/JOBS.md, then the rules they rest on.
 public class LevelMoreTests : GameTest
 {
-    static readonly Color Blue = new Color(0.2f, 0.4f, 1f);
-
     // Loads world w at level l (cost > 0: every tier costs that much) and waits out the camera intro.
     static void Level(int w, int l, int cost = 0)
     {
@@ -139,108 +137,6 @@ public class LevelMoreTests : GameTest
         Assert.True(box.IsMinimized && !tc.GetComponent<WaterTutorial>().tutorialActive);
     }
 
-    // The objects OldTutorial finds by name; the trace path passes the waters "1" and "2".
-    static OldTutorial OldTutorialScene()
-    {
-        var old = Make.Obj<OldTutorial>("OldTutorial");
-        Cam().gameObject.AddComponent<CameraController>();
-        Make.Obj("Root(Clone)").AddComponent<CapsuleCollider2D>();
-        foreach (var n in new[] { "RootColliders", "Target", "UndoButton", "GrowHeight", "BranchPredict", "tree2_2 (1)" })
-            Make.Obj(n);
-        foreach (var n in new[] { "MouseMovement", "CameraMovement" })
-        {
-            var cursor = Make.Obj(n).transform;
-            Make.Obj("Touch", cursor);
-            Make.Obj("Mouse", cursor);
-        }
-        Make.Obj("PlayButton", null, 1300, 700);
-        Make.Obj("RootStart", null, 0, -1);
-        var trace = Make.Obj("Trace Path").transform;
-        for (int i = 1; i <= 2; i++)
-        {
-            Make.Obj(i.ToString(), null, 0, -1 - i);
-            Make.Obj("Point", trace, 0, -1 - i);
-        }
-        Make.Obj<Text>("TutorialText");
-        Make.Obj<ResourceManager>("TreeSystem").enabled = false;
-        old.CostLabel = Make.Obj<GrowHeight>("CostLabel").gameObject;
-        old.CostLabel.GetComponent<GrowHeight>().enabled = false;
-        Make.Obj<TextMesh>("Cost", old.CostLabel.transform);
-        old.Tree0 = Make.Obj("Tree0");
-        old.WaterTokens = Make.Obj("WaterTokens");
-        old.WaterTokens.SetActive(false);
-        return old;
-    }
-
-    static void TapTarget() { var t = GameObject.Find("Target").transform.position; Run("tap " + t.x + " " + t.y); }
-
-    [Fact]
-    public void L17_OldTutorialLeadsFromTheTargetToDrawingAndPlaying()
-    {
-        var old = OldTutorialScene();
-        Run("frames 1");
-        Assert.Equal("Grow your tree to win.", Text("TutorialText"));
-        Run("tap 0 0", "wait 1.6");
-        Assert.Equal(1, old.phaseNumber);
-        Assert.True(old.WaterTokens.activeSelf && GameObject.Find("Root(Clone)") != null);
-        Run("wait 0.5");
-        Assert.Equal("Draw a path to collect the most water.", Text("TutorialText"));
-        TapTarget();
-        Assert.Equal("Nice path. Press play to grow.", Text("TutorialText"));
-        TapTarget();
-        Assert.Equal("Keep collecting water.", Text("TutorialText"));
-        Assert.Equal(4, old.phaseNumber);
-    }
-
-    // A tree card laid out as TreeUI reads it, with four water bars.
-    static GameObject CardPrefab()
-    {
-        var card = Host.CreatePrefab("TreeCard");
-        card.AddComponent<Animator>();
-        var z = Make.Obj("Z", Make.Obj("Y", Make.Obj("X", Make.Obj("W", card.transform).transform).transform).transform).transform;
-        Make.Obj("Back", z);
-        Make.Obj<Image>("Gain", z);
-        var need = Make.Obj("Need", z).transform;
-        Make.Obj<Image>("NeedFill", need);
-        var bars = Make.Obj("Bars", need).transform;
-        for (int i = 0; i < 4; i++)
-            Make.Obj<Image>("Bar", bars).color = Blue;
-        var a = Make.Obj("A", Make.Obj<Button>("Open", card.transform).transform).transform;
-        Make.Obj("A0", a);
-        var b = Make.Obj("B", a).transform;
-        Make.Obj("C", b);
-        Make.Obj<Text>("Smash", b);
-        return card;
-    }
-
-    [Fact]
-    public void L18_TreeCardShowsTheTreesWaterAndOpensAndCloses()
-    {
-        var tree = Make.Obj("WholeTreeSystem");
-        Make.Obj("Art", tree.transform);
-        var gh = Make.Obj<GrowHeight>("GrowHeight", Make.Obj("Tree", tree.transform).transform);
-        var rm = Make.Obj<ResourceManager>("Resources", tree.transform);
-        gh.enabled = rm.enabled = false;
-        gh.SetTierCosts(6, 7, 8);
-        rm.PersistentTokenObj = Host.CreatePrefab("Token");
-        rm.PersistentTokenObj.AddComponent<Resource>().Type = ResourceTypes.Water;
-        SaveScript.AMD.NoOfTokens = 2;
-        rm.UsePersistentToken();
-        rm.UsePersistentToken();
-        var cards = Make.Obj("Cards");
-        cards.SetActive(false);
-        cards.AddComponent<CardTokenController>().CardPrefab = CardPrefab();
-        cards.SetActive(true);
-        Run("frames 1");
-        var bars = cards.GetComponentsInChildren<Image>().Where(im => im.name == "Bar").Select(im => im.color);
-        Assert.Equal(new[] { Blue, Blue, Color.grey, Color.grey }, bars);
-        Assert.Equal(0.25f, GameObject.Find("NeedFill").GetComponent<Image>().fillAmount);
-        var anim = cards.transform.GetChild(0).GetComponent<Animator>();
-        Assert.True(anim.GetBool("T1"));
-        Run("button Open");
-        Assert.False(anim.GetBool("T1"));
-    }
-
     [Fact]
     public void L18_TabActivationFlagsTheCardAndTheOnesAfterIt()
     {
@@ -253,51 +149,6 @@ public class LevelMoreTests : GameTest
         Assert.Equal(new[] { false, true, true }, c.Select(a => a.GetBool("T2")));
         tabs.Activate(2);
         Assert.False(c[1].GetBool("T2") || c[2].GetBool("T2"));
-    }
-
-    // A level editor with a two-token palette four levels down, dropping tokens under Holder, above
-    // ground with a narrow placeable area.
-    static LevelEditor Editor(out Transform holder)
-    {
-        Cam();
-        var ed = Make.Obj("LevelEditor");
-        var layout = Make.Obj("Layout", Make.Obj("C", Make.Obj("B", Make.Obj("A", ed.transform).transform).transform).transform);
-        Make.Obj("Stale", layout.transform);
-        var le = ed.AddComponent<LevelEditor>();
-        le.LayoutPrefab = Host.CreatePrefab("Slot");
-        le.LayoutPrefab.AddComponent<Image>();
-        le.LayoutPrefab.AddComponent<Button>();
-        le.Icons = new[] { Make.Sprite("WaterIcon"), Make.Sprite("RockIcon") };
-        le.Tokens = new[] { Host.CreatePrefab("Water"), Host.CreatePrefab("Rock") };
-        le.TokenValue = new[] { 1, 2 };
-        holder = Make.Obj("Holder", null, 0, 4).transform;
-        Set(le, "resourceHolder", holder);
-        Set(le, "treeBase", Make.Obj("Base").transform);
-        Make.Obj("PlaceAbleArea", null, 5, 2).AddComponent<BoxCollider2D>().size = new Vector2(0.5f, 4);
-        Make.Obj("Ground", null, 0, 2).AddComponent<BoxCollider2D>().size = new Vector2(30, 4);
-        return le;
-    }
-
-    [Fact]
-    public void L19_PaletteTokenFollowsThePointerUntilARightClickDropsIt()
-    {
-        var le = Editor(out Transform holder);
-        Run("frames 1");
-        var layout = GameObject.Find("Layout").transform;
-        Assert.Equal(new[] { "0", "1" }, Enumerable.Range(0, layout.childCount).Select(k => layout.GetChild(k).name));
-        Run("button 1", "move 2 3");
-        var token = holder.GetChild(0);
-        Assert.Equal("Rock(Clone)", token.name);
-        Assert.Equal(new Vector3(2, 3, 0), token.position);
-        Run("rclick 2 3", "move -1 -1");
-        Assert.Equal(new Vector3(2, 3, 0), token.position);
-        Run("button 0");
-        le.DeleteSelectedOobbject();
-        Run("frames 1");
-        Assert.Equal(1, holder.childCount);
-        le.RandomGen();
-        // Only x = 5 of the offsets -10..9 lies on the area.
-        Assert.Equal(5, holder.GetChild(1).position.x);
     }
 
     [Fact]
@@ -348,14 +199,6 @@ public class LevelMoreTests : GameTest
     {
         Cam();
         MenuScene.AddAudioPlayer();
-        var gh = Make.Obj<GrowHeight>("Tree");
-        gh.enabled = false;
-        gh.SetTierCosts(2, 4, 6);
-        var banner = Make.Obj<Banner>("Banner", gh.transform);
-        for (int i = 0; i < 3; i++)
-            Make.Obj<TextMesh>("Cost", banner.transform).gameObject.AddComponent<MeshRenderer>();
-        var root = Make.Obj<LineRenderer>("Root");
-        root.tag = "RootCollider";
         var overlay = Make.Obj<Overlay>("Overlay");
         overlay.WaterMeter = Make.Obj("WaterMeter");
         overlay.ShowOverlay();
@@ -372,16 +215,13 @@ public class LevelMoreTests : GameTest
         bubble.SetActive(false);
         Set(faerie, "SpeechBubble", bubble);
         Run("frames 2");
-        Assert.Equal("2 4 6", string.Join(" ", banner.GetComponentsInChildren<TextMesh>().Select(t => t.text)));
-        Assert.False(root.enabled);
         Assert.Equal(RenderMode.WorldSpace, canvas.renderMode);
         menu.Slide();
         Assert.True(menu.GetComponent<Animator>().GetBool("Open"));
         Run("tap 2 2");
         Assert.True(bubble.activeSelf);
         Run("wait 3.5");
-        Assert.False(bubble.activeSelf || banner.gameObject.activeSelf);
-        Assert.True(root.enabled);
+        Assert.False(bubble.activeSelf);
     }
 
     [Fact]
@@ -455,17 +295,5 @@ public class LevelMoreTests : GameTest
         Assert.Equal("clicked NextTutorialText", Run("button NextTutorialText"));
         Assert.StartsWith("Congratulations!", Text("TutorialText"));
         Assert.Null(GameObject.Find("NextTutorialText"));
-    }
-
-    [Fact]
-    public void L19_TierSliderSetsTheTiersToWin()
-    {
-        SaveScript.AMD.SetLevel(2, 1);
-        Host.LoadScene(2);
-        Make.Obj<Slider>("LevelEditorTeirSlider").value = 1;
-        Run("frames 1");
-        var gh = Object.FindObjectOfType<GrowHeight>();
-        gh.UpdateTiersToWin();
-        Assert.Equal(1, gh.TiersToUnlockNextLevel);
     }
 }
