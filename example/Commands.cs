@@ -12,9 +12,9 @@ using UnityEngine.UI;
 // The typed commands: each runs frames or inputs on the stand-in and returns the line it prints.
 public static class Commands
 {
-    const string Help = "commands: frames N, wait S, press X Y, move X Y, release, drag X1 Y1 X2 Y2, tap X Y, rclick X Y, key NAME [S], scroll D, button NAME, toggle NAME, slider NAME V, state";
+    const string Help = "commands: frames N, wait S, press X Y, move X Y, release, drag X1 Y1 X2 Y2, tap X Y, rclick X Y, key NAME [S], scroll D, button NAME, toggle NAME, slider NAME V, scene NAME, state";
 
-    static readonly Dictionary<string, int> Args = new Dictionary<string, int> { { "frames", 1 }, { "wait", 1 }, { "press", 2 }, { "move", 2 }, { "tap", 2 }, { "rclick", 2 }, { "drag", 4 }, { "key", 1 }, { "scroll", 1 }, { "button", 1 }, { "toggle", 1 }, { "slider", 2 } };
+    static readonly Dictionary<string, int> Args = new Dictionary<string, int> { { "frames", 1 }, { "wait", 1 }, { "press", 2 }, { "move", 2 }, { "tap", 2 }, { "rclick", 2 }, { "drag", 4 }, { "key", 1 }, { "scroll", 1 }, { "button", 1 }, { "toggle", 1 }, { "slider", 2 }, { "scene", 1 } };
 
     public static string Run(string line)
     {
@@ -100,6 +100,7 @@ public static class Commands
                 s.value = to;
                 Host.Step(1);
                 return "slider " + a[1] + " = " + s.value;
+            case "scene": Host.LoadScene(a[1]); Host.Step(1); return "loaded scene " + a[1];
             case "state": return State();
             case "help": return Help;
         }
@@ -192,6 +193,13 @@ public static class Commands
         var gm = GameObject.Find("GameManager");
         if (gm != null)
             L("game manager screens shown: " + string.Join(", ", Enumerable.Range(0, gm.transform.childCount).Select(i => gm.transform.GetChild(i).gameObject).Where(g => g.activeSelf).Select(g => g.name)));
+        var fairy = UnityEngine.Object.FindObjectOfType<FairyNotificationController>();
+        if (fairy != null)
+        {
+            var cards = UnityEngine.Object.FindObjectOfType<UiTabAnimatorActivation>().GetComponentsInChildren<Animator>();
+            L("speech bubble " + (GameObject.Find("SpeechBubble") != null ? "shown" : "hidden") + ", slide menu open " + Safe(() => GameObject.Find("SlideMenu").GetComponent<Animator>().GetBool("Open")) + ", radial fill " + Safe(() => GameObject.Find("RadialWater").GetComponent<Image>().fillAmount) + ", world canvas " + Safe(() => GameObject.Find("WorldCanvas").GetComponent<Canvas>().renderMode));
+            L("tree card flags " + string.Join(", ", cards.Select(c => c.name + string.Concat(new[] { "T1", "T2", "T3" }.Where(t => c.GetBool(t)).Select(t => " " + t)))) + "; clouds at x " + string.Join(" ", UnityEngine.Object.FindObjectOfType<CloudController>().spawnedclouds.Select(c => c.transform.position.x.ToString("0.#", CultureInfo.InvariantCulture))));
+        }
         var tb = UnityEngine.Object.FindObjectOfType<TextboxPopup>();
         if (tb != null)
             L("tutorial '" + Safe(() => tb.transform.GetChild(0).GetComponent<Text>().text) + "'" + (tb.IsMinimized ? ", minimised" : ""));

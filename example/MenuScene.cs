@@ -50,6 +50,9 @@ public static class MenuScene
         var unlock = Make.Obj<UnlockAll>("UnlockAll", null, 15, -8);
         unlock.WorldSelectObject = worlds;
         unlock.gameObject.AddComponent<BoxCollider2D>().size = new Vector2(2, 2);
+        // Debug helpers, tapped: one advances the saved level, one clears the saved tokens.
+        Make.Obj<ProgressScriptTest>("ProgressScriptTest", null, -15, -8).gameObject.AddComponent<BoxCollider2D>().size = new Vector2(2, 2);
+        Make.Obj<ResetDeath>("ResetDeath", null, -12, -8).gameObject.AddComponent<BoxCollider2D>().size = new Vector2(2, 2);
 
         var canvas = Make.Obj<uiAudioMiddleman>("MenuCanvas");
         var ui = canvas.transform;

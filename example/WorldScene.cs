@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
@@ -39,6 +40,7 @@ public static class WorldScene
         Btn("ResumeButton", wp.transform, gc.ResumeGame);
         Btn("RestartButton", wp.transform, gc.RestartLevel);
         Btn("MenuButton", wp.transform, () => gc.LoadScene("MainMenu"));
+        Btn("QuitButton", wp.transform, gc.QuitGame);
 
         var hud = Make.Obj("HUD");
         var visuals = Make.Obj("UIVisuals", hud.transform);
@@ -166,6 +168,56 @@ public static class WorldScene
         var shadow = Make.Obj("Dirt_Shadow");
         Spr(shadow);
         shadow.AddComponent<ShadowController>();
+
+        // In the current level: a boundary trigger beside the tip, a notification fairy with its bubble
+        // on a world-space canvas; clouds behind the whole world.
+        var lv = GameObject.Find("TreeSystem").transform.parent;
+        var expander = Make.Obj<BoundaryExpander>("BoundaryExpander", lv, -1.5f, 9.4f);
+        expander.camera = cam;
+        expander.gameObject.AddComponent<CircleCollider2D>().radius = 0.3f;
+        var fairy = Make.Obj<FairyNotificationController>("NotificationFairy", lv, -3, 11);
+        Spr(fairy.gameObject);
+        fairy.gameObject.AddComponent<Animator>();
+        fairy.gameObject.AddComponent<BoxCollider2D>();
+        fairy.SpeechBubbleDeactivateInterval = 3;
+        var worldCanvas = Make.Obj<Canvas>("WorldCanvas", lv);
+        worldCanvas.gameObject.AddComponent<ScreenToWorld>().screenCanvas = worldCanvas;
+        var bubble = Img("SpeechBubble", worldCanvas.transform, -2, 11.6f).gameObject;
+        bubble.SetActive(false);
+        typeof(FairyNotificationController).GetField("SpeechBubble", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(fairy, bubble);
+        var sky = Make.Obj<CloudController>("Clouds");
+        sky.clouds = new[] { Prefab("Cloud") };
+        sky.top = Make.Obj("CloudsTop", sky.transform, 0, 15);
+        sky.bottom = Make.Obj("CloudsBottom", sky.transform, 0, -15);
+        sky.left = Make.Obj("CloudsLeft", sky.transform, -15);
+        sky.right = Make.Obj("CloudsRight", sky.transform, 15);
+        sky.CloudCount = 3;
+
+        // HUD: overlay, slide-out menu, tree card tabs, radial water image.
+        var overlay = Make.Obj<Overlay>("Overlay", hud.transform);
+        overlay.WaterMeter = gauge;
+        Btn("ShowOverlayButton", overlay.transform, overlay.ShowOverlay);
+        Btn("HideOverlayButton", overlay.transform, overlay.HideOverlay);
+        var menu = Make.Obj<MenuToggle>("SlideMenu", hud.transform);
+        menu.gameObject.AddComponent<Animator>();
+        menu.slideToggle = Make.Obj<Toggle>("SlideMenuToggle", hud.transform);
+        menu.slideToggle.onValueChanged.AddListener(on => menu.Slide());
+        Btn("CloseMenuButton", menu.transform, menu.ToggleTrigger);
+        var tabs = Make.Obj<UiTabAnimatorActivation>("TreeCards", visuals.transform);
+        var cards = new Animator[3];
+        for (int k = 0; k < 3; k++)
+        {
+            int n = k + 1;
+            cards[k] = Make.Obj<Animator>("TreeCard" + n, tabs.transform);
+            Btn("TreeCardTab" + n, cards[k].transform, () => tabs.Activate(n));
+        }
+        tabs.TreeCardOne = cards[0];
+        tabs.TreeCardTwo = cards[1];
+        tabs.TreeCardThree = cards[2];
+        var radial = Img("RadialWater", visuals.transform).gameObject.AddComponent<RadialResource>();
+        radial.StartPercent = 0.25f;
+        radial.EndPercent = 0.75f;
+        radial.Amount = 50;
     }
 
     // Level i (1-3) of the world; child 0 is the tree system, as MovingObject and Enemy find it.
@@ -219,6 +271,7 @@ public static class WorldScene
         gh.T1_treeSprite = tiers[1];
         gh.T2_treeSprite = tiers[2];
         gh.T3_treeSprite = tiers[3];
+        trees.AddComponent<TreeSquishy>();
         gh.nextLevelButton = Btn("NextLevelButton", ts.transform, () => rm.PanToTree(true), 1.5f, 1.3f);
         gh.nextLevelButton.interactable = false;
         faeries = Make.Obj("FaeriesFolder", ts.transform);

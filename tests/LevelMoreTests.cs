@@ -72,7 +72,7 @@ public class LevelMoreTests : GameTest
         Assert.Equal(0, Time.timeScale);
         Run("button ResumeButton");
         Assert.Equal(1, Time.timeScale);
-        GameObject.Find("GameManager").GetComponent<GameController>().QuitGame();
+        Run("button QuitButton");
         Assert.True(Host.QuitRequested);
     }
 
@@ -98,6 +98,12 @@ public class LevelMoreTests : GameTest
         Run("wait 1");
         Host.SetAxis("Mouse ScrollWheel", 0);
         Assert.Equal(3, Camera.main.orthographicSize, 3);
+        // The root grows into the boundary trigger left of the tip.
+        Run("drag 0 9 0 8.8");
+        Turn();
+        Run("drag 0 9 -1.5 9.4");
+        Turn();
+        Assert.True(Camera.main.GetComponent<CameraController>().ZoomOutBound > 8);
         Host.SetAxis("Horizontal", 1);
         Run("wait 0.5");
         Host.SetAxis("Horizontal", 0);
@@ -244,14 +250,11 @@ public class LevelMoreTests : GameTest
     [Fact]
     public void L18_TabActivationFlagsTheCardAndTheOnesAfterIt()
     {
-        var tabs = Make.Obj<UiTabAnimatorActivation>("Tabs");
-        var c = new[] { "One", "Two", "Three" }.Select(n => Make.Obj<Animator>(n)).ToArray();
-        tabs.TreeCardOne = c[0];
-        tabs.TreeCardTwo = c[1];
-        tabs.TreeCardThree = c[2];
-        tabs.Activate(2);
+        StartLevel(2, 1);
+        var c = GameObject.Find("TreeCards").GetComponentsInChildren<Animator>();
+        Run("button TreeCardTab2");
         Assert.Equal(new[] { false, true, true }, c.Select(a => a.GetBool("T2")));
-        tabs.Activate(2);
+        Run("button TreeCardTab2");
         Assert.False(c[1].GetBool("T2") || c[2].GetBool("T2"));
     }
 
@@ -321,33 +324,35 @@ public class LevelMoreTests : GameTest
     [Fact]
     public void L20_SpinSquishAndCloudsMoveEachFrame()
     {
-        var spin = Make.Obj<Spin>("Spin");
-        var squish = Make.Obj<TreeSquishy>("Tree");
-        var cc = Make.Obj<CloudController>("Clouds");
-        cc.clouds = new[] { Host.CreatePrefab("Cloud") };
-        cc.top = Make.Obj("Top", null, 0, 10);
-        cc.bottom = Make.Obj("Bottom");
-        cc.left = Make.Obj("Left", null, -30);
-        cc.right = Make.Obj("Right", null, 30);
-        cc.CloudCount = 3;
-        Run("frames 1");
+        StartLevel(2, 1);
+        // A drag short of a pretrace step keeps the tip particles shown; with water, letting go
+        // of the next path puts a new spin particle at its end.
+        Run("drag 0 9 0 8.8");
+        Turn();
+        Run("drag 0 9 0 8", "frames 1");
+        var spin = Object.FindObjectOfType<Spin>().transform;
+        float angle = spin.eulerAngles.z;
+        var squish = Object.FindObjectOfType<TreeSquishy>().transform;
+        var cc = Object.FindObjectOfType<CloudController>();
         // Away from the right marker, where a cloud wraps back to the left.
-        cc.spawnedclouds.ForEach(c => c.transform.position = new Vector3(c.transform.position.x % 20f, 0, 0));
+        cc.spawnedclouds.ForEach(c => c.transform.position = new Vector3(c.transform.position.x % 10f, 0, 0));
         var x = cc.spawnedclouds.Select(c => c.transform.position.x + 0.3f).ToArray();
         Run("frames 9");
-        Assert.Equal(50, spin.transform.eulerAngles.z, 2);
-        Assert.True(spin.transform.localScale.x >= 1.7f);
-        // Up 0.003 a frame past 1.02, then back down.
-        Assert.Equal(1.012f, squish.transform.localScale.x, 3);
-        Assert.Equal(3, cc.transform.childCount);
+        Assert.Equal(45, spin.eulerAngles.z - angle, 2);
+        Assert.True(spin.localScale.x >= 1.7f);
+        // The three clouds beside the four markers.
+        Assert.Equal(7, cc.transform.childCount);
         Assert.Equal(x, cc.spawnedclouds.Select(c => c.transform.position.x), (a, b) => System.Math.Abs(a - b) < 1e-3);
+        // Up or down 0.003 a frame between 0.98 and 1.02.
+        float s = squish.localScale.x;
+        Run("frames 1");
+        Assert.Equal(0.003f, System.Math.Abs(squish.localScale.x - s), 4);
     }
 
     [Fact]
-    public void L20_BannerOverlayMenuToggleCanvasAndFaerieBubble()
+    public void L20_BannerShowsTheTierCostsAndHidesTheRootUntilItGoes()
     {
         Cam();
-        MenuScene.AddAudioPlayer();
         var gh = Make.Obj<GrowHeight>("Tree");
         gh.enabled = false;
         gh.SetTierCosts(2, 4, 6);
@@ -356,44 +361,42 @@ public class LevelMoreTests : GameTest
             Make.Obj<TextMesh>("Cost", banner.transform).gameObject.AddComponent<MeshRenderer>();
         var root = Make.Obj<LineRenderer>("Root");
         root.tag = "RootCollider";
-        var overlay = Make.Obj<Overlay>("Overlay");
-        overlay.WaterMeter = Make.Obj("WaterMeter");
-        overlay.ShowOverlay();
-        Assert.False(overlay.WaterMeter.activeSelf);
-        var canvas = Make.Obj<Canvas>("Canvas");
-        Make.Obj<ScreenToWorld>("ToWorld").screenCanvas = canvas;
-        var menu = Make.Obj<MenuToggle>("Menu");
-        menu.gameObject.AddComponent<Animator>();
-        var faerie = Make.Obj<FairyNotificationController>("Faerie", null, 2, 2);
-        faerie.gameObject.AddComponent<Animator>();
-        faerie.gameObject.AddComponent<BoxCollider2D>();
-        faerie.SpeechBubbleDeactivateInterval = 2;
-        var bubble = Make.Obj("Bubble");
-        bubble.SetActive(false);
-        Set(faerie, "SpeechBubble", bubble);
         Run("frames 2");
         Assert.Equal("2 4 6", string.Join(" ", banner.GetComponentsInChildren<TextMesh>().Select(t => t.text)));
         Assert.False(root.enabled);
-        Assert.Equal(RenderMode.WorldSpace, canvas.renderMode);
-        menu.Slide();
-        Assert.True(menu.GetComponent<Animator>().GetBool("Open"));
-        Run("tap 2 2");
-        Assert.True(bubble.activeSelf);
         Run("wait 3.5");
-        Assert.False(bubble.activeSelf || banner.gameObject.activeSelf);
+        Assert.False(banner.gameObject.activeSelf);
         Assert.True(root.enabled);
+    }
+
+    [Fact]
+    public void L20_OverlayMenuToggleCanvasRadialAndFaerieBubble()
+    {
+        StartLevel(2, 1);
+        Run("button ShowOverlayButton");
+        Assert.Null(GameObject.Find("ButtonGauge"));
+        Run("button HideOverlayButton");
+        Assert.NotNull(GameObject.Find("ButtonGauge"));
+        Assert.Equal(RenderMode.WorldSpace, GameObject.Find("WorldCanvas").GetComponent<Canvas>().renderMode);
+        Assert.Equal(0.5f, GameObject.Find("RadialWater").GetComponent<Image>().fillAmount);
+        var menu = GameObject.Find("SlideMenu").GetComponent<Animator>();
+        Run("toggle SlideMenuToggle");
+        Assert.True(menu.GetBool("Open"));
+        Run("button CloseMenuButton");
+        Assert.False(menu.GetBool("Open"));
+        Run("tap -3 11");
+        Assert.NotNull(GameObject.Find("SpeechBubble"));
+        Run("wait 3.5");
+        Assert.Null(GameObject.Find("SpeechBubble"));
     }
 
     [Fact]
     public void L21_DebugHelpersAdvanceTheLevelAndClearTokensOnClick()
     {
-        Cam();
-        Make.Obj<ProgressScriptTest>("Progress", null, -2).gameObject.AddComponent<BoxCollider2D>();
-        Make.Obj<ResetDeath>("ResetDeath", null, 2).gameObject.AddComponent<BoxCollider2D>();
-        Run("tap -2 0", "tap -2 0");
+        Run("scene MainMenu", "tap -15 -8", "tap -15 -8");
         SaveScript.Reload();
         Assert.Equal(new[] { 3, 2, 2 }, new[] { SaveScript.AMD.WhichLevel, SaveScript.AMD.NoOfTokens, SaveScript.AMD.HighestCompletedLevel });
-        Run("tap 2 0");
+        Run("tap -12 -8");
         SaveScript.Reload();
         Assert.Equal(new[] { 3, 0, 2 }, new[] { SaveScript.AMD.WhichLevel, SaveScript.AMD.NoOfTokens, SaveScript.AMD.HighestCompletedLevel });
     }
