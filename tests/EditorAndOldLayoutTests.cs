@@ -37,7 +37,7 @@ public class EditorAndOldLayoutTests : GameTest
         Host.LoadScene("OldTutorial");
         Run("button PersistentTokenButton", "button PersistentTokenButton");
         var cards = UnityEngine.Object.FindObjectOfType<CardTokenController>();
-        var bars = cards.GetComponentsInChildren<Image>().Where(im => im.name == "Bar").Select(im => im.color == Color.grey);
+        var bars = cards.GetComponentsInChildren<Image>().Where(im => im.name == "Bar").Select(im => im.color.Equals(Color.grey));
         Assert.Equal(new[] { false, false, true, true }, bars);
         Assert.Equal(0.25f, GameObject.Find("NeedFill").GetComponent<Image>().fillAmount);
         var anim = cards.transform.GetChild(0).GetComponent<Animator>();

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -9,7 +8,6 @@ using Xunit;
 // Jobs L11-L21, then the rules they rest on.
 public class LevelMoreTests : GameTest
 {
-
     static void Turn(string drag) { Run("drag " + drag); Turn(); }
 
     // Tiers cost one water each; two turns bring three (Water1 to Water3), then the tree grows.
@@ -27,17 +25,6 @@ public class LevelMoreTests : GameTest
 
     static string Text(string name) { return GameObject.Find(name).GetComponent<Text>().text; }
 
-    // A private [SerializeField] as a scene file would set it.
-    static void Set(object o, string field, object value) { o.GetType().GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(o, value); }
-
-    static Camera Cam()
-    {
-        var cam = Make.Obj<Camera>("Main Camera", null, 0, 0, -10);
-        cam.tag = "MainCamera";
-        cam.orthographic = true;
-        return cam;
-    }
-
     [Fact]
     public void L12_PauseResumeAndQuit()
     {
@@ -46,7 +33,7 @@ public class LevelMoreTests : GameTest
         Assert.Equal(0, Time.timeScale);
         Run("button ResumeButton");
         Assert.Equal(1, Time.timeScale);
-        GameObject.Find("GameManager").GetComponent<GameController>().QuitGame();
+        Run("button QuitButton");
         Assert.True(Host.QuitRequested);
     }
 
@@ -85,6 +72,12 @@ public class LevelMoreTests : GameTest
         Run("key LeftAlt+Alpha1");
         Host.Output = print;
         Assert.Contains("Saved!", said);
+        // The root grows into the boundary trigger left of the tip.
+        Run("drag 0 9 0 8.8");
+        Turn();
+        Run("drag 0 9 -1.5 9.4");
+        Turn();
+        Assert.True(Camera.main.GetComponent<CameraController>().ZoomOutBound > 8);
     }
 
     [Fact]
@@ -123,14 +116,11 @@ public class LevelMoreTests : GameTest
     [Fact]
     public void L18_TabActivationFlagsTheCardAndTheOnesAfterIt()
     {
-        var tabs = Make.Obj<UiTabAnimatorActivation>("Tabs");
-        var c = new[] { "One", "Two", "Three" }.Select(n => Make.Obj<Animator>(n)).ToArray();
-        tabs.TreeCardOne = c[0];
-        tabs.TreeCardTwo = c[1];
-        tabs.TreeCardThree = c[2];
-        tabs.Activate(2);
+        StartLevel(2, 1);
+        var c = GameObject.Find("TreeCards").GetComponentsInChildren<Animator>();
+        Run("button TreeCardTab2");
         Assert.Equal(new[] { false, true, true }, c.Select(a => a.GetBool("T2")));
-        tabs.Activate(2);
+        Run("button TreeCardTab2");
         Assert.False(c[1].GetBool("T2") || c[2].GetBool("T2"));
     }
 
@@ -160,67 +150,58 @@ public class LevelMoreTests : GameTest
     [Fact]
     public void L20_SpinSquishAndCloudsMoveEachFrame()
     {
-        var spin = Make.Obj<Spin>("Spin");
-        var squish = Make.Obj<TreeSquishy>("Tree");
-        var cc = Make.Obj<CloudController>("Clouds");
-        cc.clouds = new[] { Host.CreatePrefab("Cloud") };
-        cc.top = Make.Obj("Top", null, 0, 10);
-        cc.bottom = Make.Obj("Bottom");
-        cc.left = Make.Obj("Left", null, -30);
-        cc.right = Make.Obj("Right", null, 30);
-        cc.CloudCount = 3;
-        Run("frames 1");
+        StartLevel(2, 1);
+        // A drag short of a pretrace step keeps the tip particles shown; with water, letting go
+        // of the next path puts a new spin particle at its end.
+        Run("drag 0 9 0 8.8");
+        Turn();
+        Run("drag 0 9 0 8", "frames 1");
+        var spin = Object.FindObjectOfType<Spin>().transform;
+        float angle = spin.eulerAngles.z;
+        var squish = Object.FindObjectOfType<TreeSquishy>().transform;
+        var cc = Object.FindObjectOfType<CloudController>();
         // Away from the right marker, where a cloud wraps back to the left.
-        cc.spawnedclouds.ForEach(c => c.transform.position = new Vector3(c.transform.position.x % 20f, 0, 0));
+        cc.spawnedclouds.ForEach(c => c.transform.position = new Vector3(c.transform.position.x % 10f, 0, 0));
         var x = cc.spawnedclouds.Select(c => c.transform.position.x + 0.3f).ToArray();
         Run("frames 9");
-        Assert.Equal(50, spin.transform.eulerAngles.z, 2);
-        Assert.True(spin.transform.localScale.x >= 1.7f);
-        // Up 0.003 a frame past 1.02, then back down.
-        Assert.Equal(1.012f, squish.transform.localScale.x, 3);
-        Assert.Equal(3, cc.transform.childCount);
+        Assert.Equal(45, spin.eulerAngles.z - angle, 2);
+        Assert.True(spin.localScale.x >= 1.7f);
+        // The three clouds beside the four markers.
+        Assert.Equal(7, cc.transform.childCount);
         Assert.Equal(x, cc.spawnedclouds.Select(c => c.transform.position.x), (a, b) => System.Math.Abs(a - b) < 1e-3);
+        // Up or down 0.003 a frame between 0.98 and 1.02.
+        float s = squish.localScale.x;
+        Run("frames 1");
+        Assert.Equal(0.003f, System.Math.Abs(squish.localScale.x - s), 4);
     }
 
     [Fact]
-    public void L20_BannerOverlayMenuToggleCanvasAndFaerieBubble()
+    public void L20_OverlayMenuToggleCanvasRadialAndFaerieBubble()
     {
-        Cam();
-        MenuScene.AddAudioPlayer();
-        var overlay = Make.Obj<Overlay>("Overlay");
-        overlay.WaterMeter = Make.Obj("WaterMeter");
-        overlay.ShowOverlay();
-        Assert.False(overlay.WaterMeter.activeSelf);
-        var canvas = Make.Obj<Canvas>("Canvas");
-        Make.Obj<ScreenToWorld>("ToWorld").screenCanvas = canvas;
-        var menu = Make.Obj<MenuToggle>("Menu");
-        menu.gameObject.AddComponent<Animator>();
-        var faerie = Make.Obj<FairyNotificationController>("Faerie", null, 2, 2);
-        faerie.gameObject.AddComponent<Animator>();
-        faerie.gameObject.AddComponent<BoxCollider2D>();
-        faerie.SpeechBubbleDeactivateInterval = 2;
-        var bubble = Make.Obj("Bubble");
-        bubble.SetActive(false);
-        Set(faerie, "SpeechBubble", bubble);
-        Run("frames 2");
-        Assert.Equal(RenderMode.WorldSpace, canvas.renderMode);
-        menu.Slide();
-        Assert.True(menu.GetComponent<Animator>().GetBool("Open"));
-        Run("tap 2 2");
-        Assert.True(bubble.activeSelf);
+        StartLevel(2, 1);
+        Run("button ShowOverlayButton");
+        Assert.Null(GameObject.Find("ButtonGauge"));
+        Run("button HideOverlayButton");
+        Assert.NotNull(GameObject.Find("ButtonGauge"));
+        Assert.Equal(RenderMode.WorldSpace, GameObject.Find("WorldCanvas").GetComponent<Canvas>().renderMode);
+        Assert.Equal(0.5f, GameObject.Find("RadialWater").GetComponent<Image>().fillAmount);
+        var menu = GameObject.Find("SlideMenu").GetComponent<Animator>();
+        Run("toggle SlideMenuToggle");
+        Assert.True(menu.GetBool("Open"));
+        Run("button CloseMenuButton");
+        Assert.False(menu.GetBool("Open"));
+        Run("tap -3 11");
+        Assert.NotNull(GameObject.Find("SpeechBubble"));
         Run("wait 3.5");
-        Assert.False(bubble.activeSelf);
+        Assert.Null(GameObject.Find("SpeechBubble"));
     }
 
     [Fact]
     public void L21_DebugHelpersAdvanceTheLevelAndClearTokensOnClick()
     {
-        Cam();
-        Make.Obj<ProgressScriptTest>("Progress", null, -2).gameObject.AddComponent<BoxCollider2D>();
-        Make.Obj<ResetDeath>("ResetDeath", null, 2).gameObject.AddComponent<BoxCollider2D>();
-        Run("tap -2 0", "tap -2 0");
+        Run("scene MainMenu", "tap -15 -8", "tap -15 -8");
         Assert.Equal(new[] { 3, 2, 2 }, new[] { SaveScript.AMD.WhichLevel, SaveScript.AMD.NoOfTokens, SaveScript.AMD.HighestCompletedLevel });
-        Run("tap 2 0");
+        Run("tap -12 -8");
         Restart();
         Assert.Equal(new[] { 3, 0, 2 }, new[] { SaveScript.AMD.WhichLevel, SaveScript.AMD.NoOfTokens, SaveScript.AMD.HighestCompletedLevel });
     }
