@@ -20,6 +20,8 @@ public static class WorldScene
         //   TreeSystem = first root tip (0, 9); tree sprites (0, 10.3); camera dock (0, 7) size 5
         //   Water1 size 3 (0, 8.45)  Water2 size 2 (0, 7.3)  Water3 size 1 (0, 6.4)  Water4 size 3 (0, 3.6); r 0.35
         //     (any first step down from the tip touches Water1: the first path point is free)
+        //   Water5-10 size 3: (0.75, 7.7) (1.4, 7.33) (2.05, 6.95) and 0.8 lower; one turn's path past Water2 to
+        //     (0, 7.6) and on to (1.9, 6.55) reaches all six, and eight waters are enough for every level's gold
         //   RockSmashPowerup (0, 5.6) r 0.3; BreakableRock (0, 4.7) r 0.45; Rock, unbreakable (1.3, 5.6) r 0.45
         //   ProtectPowerup (-1.2, 7.6) r 0.3; Instadeath (-2.5, 7.6) r 0.35; Fungus (-2.5, 5.2) r 0.4;
         //   Corruption (-1.1, 3.6) r 0.4, doubles at the first turn and so reaches Water4
@@ -201,7 +203,7 @@ public static class WorldScene
         int row = (world - 1) * 3 + i - 1;
         gh.SetTierCosts(GameConstants.LEVEL_GROWTH_TARGETS[row, 0], GameConstants.LEVEL_GROWTH_TARGETS[row, 1], GameConstants.LEVEL_GROWTH_TARGETS[row, 2]);
         gh.TiersToUnlockNextLevel = 2;
-        var trees = Make.Obj("Trees", ts.transform, 0, 1.3f, 0.01f);
+        var trees = Make.Obj("Trees", ts.transform, 0, 1.3f); // at z 0, where TreeGrowthTrigger tests a tap
         var tiers = new GameObject[4];
         for (int k = 0; k < 4; k++)
         {
@@ -249,6 +251,8 @@ public static class WorldScene
         Res("Water2", water, 0, 7.3f, ResourceTypes.Water, 2, 0.35f);
         Res("Water3", water, 0, 6.4f, ResourceTypes.Water, 1, 0.35f);
         Res("Water4", water, 0, 3.6f, ResourceTypes.Water, 3, 0.35f);
+        for (int k = 0; k < 6; k++)
+            Res("Water" + (5 + k), water, 0.75f + 0.65f * (k % 3), 7.7f - 0.375f * (k % 3) - 0.8f * (k / 3), ResourceTypes.Water, 3, 0.35f);
         var rocks = Make.Obj("Rocks", t).transform;
         var breakable = Circle("BreakableRock", rocks, 0, 4.7f, 0.45f);
         breakable.tag = "Breakable";

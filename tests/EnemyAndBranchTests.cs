@@ -51,12 +51,16 @@ public class EnemyAndBranchTests : GameTest
     public void L10_EnemiesGrowEachTurnUpToTheirMaxTheFungusShadowShowsTheNextSizeAndCorruptionDestroysWater()
     {
         StartLevel(2, 1);
+        GameObject.Find("Mole").GetComponent<MovingObject>().StepsPerTurn = 0; // the mole stays: only roots and growing enemies hold the turn
         var fungus = GameObject.Find("Fungus").transform;
         var shadow = fungus.GetChild(0);
         var corruption = GameObject.Find("Corruption").transform;
         var water4 = GameObject.Find("Water4");
         Assert.Equal(1.15f, shadow.lossyScale.x, 3);
-        Turn(new Vector3(0, 9), new Vector3(0, 8.4f));
+        Drag(new Vector3(0, 9), new Vector3(0, 8.4f));
+        Run("button WaterMeterCenter", "button PlayButton", "frames 5");
+        Assert.True(TurnController.WorldPhase); // the roots are done, the enemies still grow
+        Run("wait 6");
         Assert.Equal(1.15f, fungus.localScale.x, 3);
         Assert.Equal(1.3f, shadow.lossyScale.x, 3);
         Assert.Equal(2f, corruption.localScale.x, 3);

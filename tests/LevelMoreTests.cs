@@ -447,6 +447,24 @@ public class LevelMoreTests : GameTest
     }
 
     [Fact]
+    public void L13_GoldInTheLastLevelShowsTheWinScreenWhoseNextButtonLoadsTheMenu()
+    {
+        // Level 3 is turned 120°: level-local (0, 9) to (0, 8.4), then on past Water2 to (0, 7.6)
+        // and through Water5-10 to (1.9, 6.55), eight waters for two tiers; the last turn goes on
+        // to (1.6, 6.1).
+        Level(3, 3);
+        Turn("-7.79 -4.5 -7.27 -4.2");
+        Run("drag -7.79 -4.49 -6.58 -3.8");
+        Turn("-6.58 -3.8 -6.62 -1.63");
+        Run("button GrowButton", "wait 6", "button GrowButton", "wait 6");
+        Turn("-6.62 -1.63 -6.08 -1.66");
+        Run("button GrowButton", "wait 6");
+        Assert.Equal(3, Screen(1).GetComponent<WinScreenText>().MedalAnimator.GetInteger("goal"));
+        Run("button NextButton", "wait 1.5");
+        Assert.Equal("MainMenu", SceneManager.GetActiveScene().name);
+    }
+
+    [Fact]
     public void L16_PagingForwardReachesTheLastOfTheTenWaterPrompts()
     {
         Grown(1, 2);

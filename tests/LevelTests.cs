@@ -148,10 +148,10 @@ public class LevelTests : GameTest
     }
 
     [Fact]
-    public void L6_GrowButtonSpendsTheWaterRaisesTheTreeAndSavesTheTier()
+    public void L6_ATapOnTheTreeSpendsTheWaterRaisesTheTreeAndSavesTheTier()
     {
         DownToWater2();
-        Run("button GrowButton", "wait 2");
+        Run("tap 0 10.3", "wait 2"); // the grow button does the same (LevelMoreTests)
         var tree = System.GetComponent<GrowHeight>();
         Assert.Equal(1, tree.currTierIndex);
         Assert.Equal(0f, Water.previewDistRemaining);
@@ -270,8 +270,9 @@ public class LevelTests : GameTest
         FirstTurn();
         if (protect)
         {
-            Run("drag 0 8.99 -1.5 7.4");
+            Run("drag 0 8.99 -1.2 7.6"); // the powerup is reached only at the very end of growth
             Turn();
+            Assert.True(Water.isProtected);
         }
         DrawTo(-2.5f, 7.6f);
         Turn();

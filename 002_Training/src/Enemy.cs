@@ -89,6 +89,7 @@ public class Enemy : MonoBehaviour
             return;
         }
 
+        turnController.RegisterGrowingEnemy(this);
         Vector3 newScale = calculateNewScale(transform.localScale);
 
         if (EnemyType == EnemyTypes.Fungus)
@@ -135,6 +136,7 @@ public class Enemy : MonoBehaviour
 
     private void updateShadowSize()
     {
+        turnController.RegisterEnemyDoneMoving(this);
         if (EnemyType == EnemyTypes.Fungus)
         {
             // Update shadow preview to new size

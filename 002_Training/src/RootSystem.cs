@@ -39,6 +39,7 @@ public class RootSystem : MonoBehaviour
     private List<UnconfirmedBranch> plannedBranches = new List<UnconfirmedBranch>();
     private Dictionary<RootPath, RootPath> parents = new Dictionary<RootPath, RootPath>();
     private bool growthPhase;
+    private bool physicsStepped; // a physics step ran since the roots last grew, so their last contacts are in
     private bool tipParticlesShown = true;
 
     private void Awake()
@@ -75,11 +76,17 @@ public class RootSystem : MonoBehaviour
                     root.GrowRoot();
                 }
             }
+            physicsStepped = false;
         }
-        if (growingRoots.Count == 0)
+        if (growingRoots.Count == 0 && physicsStepped)
         {
             endGrowth();
         }
+    }
+
+    private void FixedUpdate()
+    {
+        physicsStepped = true;
     }
 
     public void RegisterGrowingRoot(RootPath root)
