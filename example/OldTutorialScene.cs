@@ -10,10 +10,14 @@ public static class OldTutorialScene
     {
         // The tutorial starts first: it switches the camera controller off before that one's Start.
         var old = Make.Obj<OldTutorial>("OldTutorial");
-        var cam = Make.Obj<Camera>("Main Camera", null, 0, 0, -10);
+        // The camera controller, on from phase 4, orbits the camera's parent and fades the shadow and UI visuals.
+        var cam = Make.Obj<Camera>("Main Camera", Make.Obj("WorldCenter").transform, 0, 0, -10);
         cam.tag = "MainCamera";
         cam.orthographic = true;
         cam.gameObject.AddComponent<CameraController>();
+        Make.Obj<SpriteRenderer>("Dirt_Shadow");
+        var loc = Make.Obj<ObjectLocator>("ObjectLocator");
+        loc.UIVisuals = Make.Obj("UIVisuals", loc.transform);
 
         // Child 0 the art, 1 the tree holding "GrowHeight", 2 the tree system with its water, as TreeUI reads them.
         var tree = Make.Obj("WholeTreeSystem");

@@ -28,6 +28,18 @@ public class EditorAndOldLayoutTests : GameTest
         TapTarget();
         Assert.Equal("Keep collecting water.", Text("TutorialText"));
         Assert.Equal(4, old.phaseNumber);
+        SaveScript.AMD.NoOfTokens = 6;
+        Run("button PersistentTokenButton", "button PersistentTokenButton", "button PersistentTokenButton", "wait 3.5");
+        Assert.Equal("Use arrow keys to move the camera.", Text("TutorialText"));
+        Assert.True(GameObject.Find("Dirt_Shadow").GetComponent<SpriteRenderer>().enabled);
+        Run("key RightArrow");
+        Assert.Equal("Draw from the middle of a root to branch", Text("TutorialText"));
+        Run("tap 0 0");
+        Assert.Equal("Keep collecting water. Watch out for bad fungi.", Text("TutorialText"));
+        Run("button PersistentTokenButton", "button PersistentTokenButton", "button PersistentTokenButton");
+        Assert.Equal("Great moves. Grow your tree to win", Text("TutorialText"));
+        TapTarget();
+        Assert.Equal(("", 7), (Text("TutorialText"), old.phaseNumber));
     }
 
     [Fact]
