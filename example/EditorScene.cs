@@ -20,7 +20,8 @@ public static class EditorScene
         slider.wholeNumbers = true;
         slider.value = gh.TiersToUnlockNextLevel;
         slider.onValueChanged.AddListener(v => gh.UpdateTiersToWin());
-        Make.Obj("PlaceAbleArea", level, 0, 5.5f, 0.02f).AddComponent<BoxCollider2D>().size = new Vector2(6, 5);
+        // Right of the tree, clear of the Corruption, which would take a water placed on it.
+        Make.Obj("PlaceAbleArea", level, 1.5f, 5.5f, 0.02f).AddComponent<BoxCollider2D>().size = new Vector2(3, 5);
 
         // The palette's layout is the first child four levels down; its placeholder slot is cleared at start.
         var ed = Make.Obj("LevelEditor");

@@ -76,7 +76,7 @@ public class EditorAndOldLayoutTests : GameTest
         Run("button 0", "button DeleteSelectedOobbject", "button RandomGen");
         Assert.Equal("Rock(Clone)", holder.GetChild(0).name);
         var area = GameObject.Find("PlaceAbleArea").transform.InverseTransformPoint(holder.GetChild(1).position);
-        Assert.True(Mathf.Abs(area.x) < 3.2f && Mathf.Abs(area.y) < 2.7f, "placed at " + area);
+        Assert.True(Mathf.Abs(area.x) < 1.7f && Mathf.Abs(area.y) < 2.7f, "placed at " + area);
         Run("slider LevelEditorTeirSlider 1");
         Assert.Equal(1, UnityEngine.Object.FindObjectOfType<GrowHeight>().TiersToUnlockNextLevel);
     }
