@@ -1,4 +1,3 @@
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -28,8 +27,8 @@ public static class EditorScene
         var layout = Make.Obj("Content", Make.Obj("Viewport", Make.Obj("ScrollView", Make.Obj("Palette", ed.transform).transform).transform).transform);
         Make.Obj("Slot", layout.transform);
         var le = ed.AddComponent<LevelEditor>();
-        Set(le, "resourceHolder", Make.Obj("PlacedTokens", level).transform);
-        Set(le, "treeBase", ts.transform);
+        Make.Field(le, "resourceHolder", Make.Obj("PlacedTokens", level).transform);
+        Make.Field(le, "treeBase", ts.transform);
         le.LayoutPrefab = Host.CreatePrefab("Slot");
         le.LayoutPrefab.AddComponent<Image>();
         le.LayoutPrefab.AddComponent<Button>();
@@ -48,11 +47,5 @@ public static class EditorScene
         le.TokenValue = new[] { 1, 0 };
         Make.Obj<Button>("RandomGen", ed.transform).onClick.AddListener(le.RandomGen);
         Make.Obj<Button>("DeleteSelectedOobbject", ed.transform).onClick.AddListener(le.DeleteSelectedOobbject);
-    }
-
-    // A private [SerializeField] as the scene file sets it.
-    static void Set(object o, string field, object value)
-    {
-        o.GetType().GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(o, value);
     }
 }

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
@@ -186,7 +185,7 @@ public static class WorldScene
         worldCanvas.gameObject.AddComponent<ScreenToWorld>().screenCanvas = worldCanvas;
         var bubble = Img("SpeechBubble", worldCanvas.transform, -2, 11.6f).gameObject;
         bubble.SetActive(false);
-        typeof(FairyNotificationController).GetField("SpeechBubble", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(fairy, bubble);
+        Make.Field(fairy, "SpeechBubble", bubble);
         var sky = Make.Obj<CloudController>("Clouds");
         sky.clouds = new[] { Prefab("Cloud") };
         sky.top = Make.Obj("CloudsTop", sky.transform, 0, 15);

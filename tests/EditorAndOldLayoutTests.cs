@@ -7,8 +7,6 @@ using Xunit;
 // Jobs L17-L20 on the example's OldTutorial scene (old tutorial, tree card, banner) and LevelEditor scene.
 public class EditorAndOldLayoutTests : GameTest
 {
-    static string Text(string name) { return GameObject.Find(name).GetComponent<Text>().text; }
-
     static void TapTarget() { var t = GameObject.Find("Target").transform.position; Run(FormattableString.Invariant($"tap {t.x} {t.y}")); }
 
     [Fact]

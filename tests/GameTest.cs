@@ -26,6 +26,9 @@ public abstract class GameTest : IDisposable
         return answer;
     }
 
+    // The text of the UI Text named name.
+    protected static string Text(string name) { return GameObject.Find(name).GetComponent<UnityEngine.UI.Text>().text; }
+
     protected static RootSystem RootSystem => UnityEngine.Object.FindObjectOfType<RootSystem>();
 
     protected static void Drag(Vector3 a, Vector3 b) { Run(FormattableString.Invariant($"drag {a.x} {a.y} {b.x} {b.y}")); }

@@ -23,8 +23,6 @@ public class LevelMoreTests : GameTest
 
     static Transform Screen(int child) { return GameObject.Find("WinFailScreensCanvas").transform.GetChild(child); }
 
-    static string Text(string name) { return GameObject.Find(name).GetComponent<Text>().text; }
-
     [Fact]
     public void L12_PauseResumeAndQuit()
     {
