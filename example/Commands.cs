@@ -207,9 +207,10 @@ public static class Commands
         var fairy = UnityEngine.Object.FindObjectOfType<FairyNotificationController>();
         if (fairy != null)
         {
-            var tabs = UnityEngine.Object.FindObjectOfType<UiTabAnimatorActivation>().GetComponentsInChildren<Animator>();
+            var tabs = UnityEngine.Object.FindObjectOfType<UiTabAnimatorActivation>()?.GetComponentsInChildren<Animator>() ?? new Animator[0];
+            var clouds = UnityEngine.Object.FindObjectOfType<CloudController>()?.spawnedclouds ?? new List<GameObject>();
             L("speech bubble " + (GameObject.Find("SpeechBubble") != null ? "shown" : "hidden") + ", slide menu open " + Safe(() => GameObject.Find("SlideMenu").GetComponent<Animator>().GetBool("Open")) + ", radial fill " + Safe(() => GameObject.Find("RadialWater").GetComponent<Image>().fillAmount) + ", world canvas " + Safe(() => GameObject.Find("WorldCanvas").GetComponent<Canvas>().renderMode));
-            L("tree card flags " + string.Join(", ", tabs.Select(c => c.name + string.Concat(new[] { "T1", "T2", "T3" }.Where(t => c.GetBool(t)).Select(t => " " + t)))) + "; clouds at x " + string.Join(" ", UnityEngine.Object.FindObjectOfType<CloudController>().spawnedclouds.Select(c => c.transform.position.x.ToString("0.#", CultureInfo.InvariantCulture))));
+            L("tree card flags " + string.Join(", ", tabs.Select(c => c.name + string.Concat(new[] { "T1", "T2", "T3" }.Where(t => c.GetBool(t)).Select(t => " " + t)))) + "; clouds at x " + string.Join(" ", clouds.Select(c => c.transform.position.x.ToString("0.#", CultureInfo.InvariantCulture))));
         }
         var tb = UnityEngine.Object.FindObjectOfType<TextboxPopup>();
         if (tb != null)

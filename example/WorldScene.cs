@@ -146,7 +146,9 @@ public static class WorldScene
             var wt = ts.GetComponent<WaterTutorial>();
             var tc = ts.GetComponent<TutorialController>();
             platform.HandPref.onValueChanged.AddListener(on => wt.HandleHandChange());
-            Make.Obj<Toggle>("TutorialToggle", hud.transform).onValueChanged.AddListener(on => tc.ToggleTutorialsOnOff());
+            var tutorialToggle = Make.Obj<Toggle>("TutorialToggle", hud.transform);
+            tutorialToggle.isOn = true;
+            tutorialToggle.onValueChanged.AddListener(on => tc.ToggleTutorialsOnOff());
         }
 
         var centre = Make.Obj("WorldCenter");

@@ -75,8 +75,8 @@ public class EditorAndOldLayoutTests : GameTest
         Assert.Equal("Rock(Clone)", holder.GetChild(0).name);
         var area = GameObject.Find("PlaceAbleArea").transform.InverseTransformPoint(holder.GetChild(1).position);
         Assert.True(Mathf.Abs(area.x) < 1.7f && Mathf.Abs(area.y) < 2.7f, "placed at " + area);
-        Run("slider LevelEditorTeirSlider 1");
-        Assert.Equal(1, UnityEngine.Object.FindObjectOfType<GrowHeight>().TiersToUnlockNextLevel);
+        Run("slider LevelEditorTeirSlider 3");
+        Assert.Equal(3, UnityEngine.Object.FindObjectOfType<GrowHeight>().TiersToUnlockNextLevel);
     }
 
     [Fact]

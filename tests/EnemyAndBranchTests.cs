@@ -27,6 +27,9 @@ public class EnemyAndBranchTests : GameTest
         Assert.True(branch.deletePathButton.activeSelf);
         Assert.NotNull(branch.trajectoryControlArrow);
         Assert.True(Camera.main.GetComponent<CameraController>().cameraControls);
+        Turn();
+        Run("press 0 8.14", "wait 1", "move 0.8 8.3", "release"); // the next turn's hold at the same split plans a new branch
+        Assert.NotNull(RootSystem.GetFirstPlannedBranch());
     }
 
     [Fact]

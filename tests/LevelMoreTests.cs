@@ -27,8 +27,15 @@ public class LevelMoreTests : GameTest
     public void L12_PauseResumeAndQuit()
     {
         StartLevel(2, 1);
-        Run("button PauseButton");
+        Drag(new Vector3(0, 9), new Vector3(0, 8.4f));
+        Turn();
+        Drag(new Vector3(0, 8.99f), new Vector3(0, 7.3f));
+        Run("button WaterMeterCenter", "button PlayButton", "wait 0.5", "button PauseButton");
         Assert.Equal(0, Time.timeScale);
+        var root = Object.FindObjectOfType<RootPath>();
+        int points = root.GetRootPoints().Length;
+        Run("wait 3");
+        Assert.Equal(points, root.GetRootPoints().Length); // a paused turn grows nothing
         Run("button ResumeButton");
         Assert.Equal(1, Time.timeScale);
         Run("button QuitButton");
@@ -104,7 +111,7 @@ public class LevelMoreTests : GameTest
         Assert.True(box.IsMinimized);
         Run("button CloseButton");
         Assert.False(box.IsMinimized);
-        Run("toggle TutorialToggle");
+        Assert.Equal("toggled TutorialToggle off", Run("toggle TutorialToggle"));
         Assert.True(box.IsMinimized && !tc.GetComponent<WaterTutorial>().tutorialActive && !tc.branchingTut.HelperButt.activeSelf);
         StartLevel(1, 2);
         Run("toggle TutorialToggle", "toggle TutorialToggle");

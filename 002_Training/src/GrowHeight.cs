@@ -73,7 +73,7 @@ public class GrowHeight : MonoBehaviour
     public void UpdateTiersToWin()
     {
         // b/t 0 min/max levels
-        TiersToUnlockNextLevel = Mathf.Clamp((int)levelEditorTeirSlider.value, 0, 1);
+        TiersToUnlockNextLevel = Mathf.Clamp((int)levelEditorTeirSlider.value, 0, 3);
     }
 
     public bool TryShowBanners(bool earlyBanners = false, bool force = false)

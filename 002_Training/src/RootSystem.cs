@@ -62,7 +62,7 @@ public class RootSystem : MonoBehaviour
 
     private void Update()
     {
-        if (!growthPhase)
+        if (!growthPhase || Time.deltaTime == 0)
         {
             return;
         }
@@ -212,6 +212,7 @@ public class RootSystem : MonoBehaviour
         }
         branch.NewRootBranch.HasPlannedBranch = false;
         branch.NewRootBranch.PlannedBranch = null;
+        branch.SplitCollider.branchPath = null;
     }
 
     private RootPath newRoot(Vector3 position, Vector3 localDirection)
