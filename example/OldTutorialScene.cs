@@ -1,60 +1,54 @@
 using UnityEngine;
 using UnityEngine.UI;
 
-// Scene "OldTutorial": the older one-tree layout, as OldTutorial finds its objects by name, Banner reads the
-// cost label and the "RootCollider"-tagged root, and the tree cards read the WholeTreeSystem's child order.
-// Its GrowHeights and ResourceManager are switched off: this layout has none of what their Start looks up.
+// Scene "OldTutorial": the older tutorial over world 2's first level, a live tree system without the newer
+// tutorials, plus the objects OldTutorial finds by name, Banner's cost label (it hides the "RootCollider"-tagged
+// root line while it shows) and the tree cards, which read an older tree layout's child order.
 public static class OldTutorialScene
 {
     public static void Build()
     {
-        // The tutorial starts first: it switches the camera controller off before that one's Start.
+        SaveScript.AMD.SetLevel(2, 1);
+        WorldScene.Build(2);
+        var ts = GameObject.Find("TreeSystem");
+        var rs = ts.GetComponent<RootSystem>();
+        rs.RootPrefab.tag = "RootCollider";
+        rs.RootPrefab.AddComponent<CapsuleCollider2D>().enabled = false; // the detection collider phase 1 switches on
         var old = Make.Obj<OldTutorial>("OldTutorial");
-        // The camera controller, on from phase 4, orbits the camera's parent and fades the shadow and UI visuals.
-        var cam = Make.Obj<Camera>("Main Camera", Make.Obj("WorldCenter").transform, 0, 0, -10);
-        cam.tag = "MainCamera";
-        cam.orthographic = true;
-        cam.gameObject.AddComponent<CameraController>();
-        Make.Obj<SpriteRenderer>("Dirt_Shadow");
-        var loc = Make.Obj<ObjectLocator>("ObjectLocator");
-        loc.UIVisuals = Make.Obj("UIVisuals", loc.transform);
 
-        // Child 0 the art, 1 the tree holding "GrowHeight", 2 the tree system with its water, as TreeUI reads them.
+        // The tree cards' layout: child 0 the art, 1 the tree holding "GrowHeight", 2 a tree system with its water.
+        // Its GrowHeight and ResourceManager are switched off: this layout has none of what their Start looks up.
         var tree = Make.Obj("WholeTreeSystem");
-        var art = Make.Obj("Art", tree.transform).transform;
-        var gh = Make.Obj<GrowHeight>("GrowHeight", Make.Obj("Tree", tree.transform).transform);
-        var rm = Make.Obj<ResourceManager>("TreeSystem", tree.transform);
+        var art = Make.Obj("Art", tree.transform, 0, 10.3f).transform;
+        var gh = Make.Obj<GrowHeight>("GrowHeight", Make.Obj("Tree", tree.transform, 0, 10.3f).transform); // phase 7's target: the tree, tapped to grow
+        var rm = Make.Obj<ResourceManager>("CardTreeSystem", tree.transform);
         gh.enabled = rm.enabled = false;
         gh.SetTierCosts(6, 7, 8);
         rm.PersistentTokenObj = Host.CreatePrefab("PersistentToken");
         rm.PersistentTokenObj.AddComponent<Resource>().Type = ResourceTypes.Water;
-        Make.Obj<Button>("PersistentTokenButton").onClick.AddListener(rm.UsePersistentToken);
+        Make.Obj<Button>("CardTokenButton").onClick.AddListener(rm.UsePersistentToken);
 
-        // The tutorial's objects; the target starts at (0, 0), the trace path passes the waters "1" and "2".
+        // The tutorial's objects: the target above the tree; "1" and "2" both on Water1, the one water a first
+        // path (its free first point) reaches; the branch point on the root's way down; the undo button beside
+        // the play button.
         old.Tree0 = Make.Obj("Tree0", art);
         Make.Obj("tree2_2 (1)", art);
         old.WaterTokens = Make.Obj("WaterTokens");
         old.WaterTokens.SetActive(false);
-        foreach (var n in new[] { "RootColliders", "Target", "UndoButton", "BranchPredict" })
-            Make.Obj(n);
+        Make.Obj("Target", null, 0, 11.5f);
+        Make.Obj("RootStart", null, 0, 9);
+        Make.Obj("1", null, 0, 8.45f);
+        Make.Obj("2", null, 0, 8.45f);
+        Make.Obj("BranchPredict", null, 0, 8);
+        Make.Obj<Button>("UndoButton", GameObject.Find("UIVisuals").transform, 1600, 150).onClick.AddListener(rs.ClearEvent.Invoke);
+        // Child 0 the mouse hint, child 1 the touch hint.
         foreach (var n in new[] { "MouseMovement", "CameraMovement" })
         {
-            var cursor = Make.Obj(n).transform;
-            Make.Obj("Touch", cursor);
+            var cursor = Make.Obj(n, null, 0, 9).transform;
             Make.Obj("Mouse", cursor);
-        }
-        Make.Obj("PlayButton", null, 1300, 700);
-        Make.Obj("RootStart", null, 0, -1);
-        var trace = Make.Obj("Trace Path").transform;
-        for (int i = 1; i <= 2; i++)
-        {
-            Make.Obj(i.ToString(), null, 0, -1 - i);
-            Make.Obj("Point", trace, 0, -1 - i);
+            Make.Obj("Touch", cursor);
         }
         Make.Obj<Text>("TutorialText");
-        var root = Make.Obj<LineRenderer>("Root(Clone)");
-        root.tag = "RootCollider";
-        root.gameObject.AddComponent<CapsuleCollider2D>();
 
         // The cost label's child 0 is the banner the tutorial shows when the tree starts growing.
         old.CostLabel = Make.Obj<GrowHeight>("CostLabel").gameObject;

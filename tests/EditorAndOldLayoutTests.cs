@@ -10,31 +10,32 @@ public class EditorAndOldLayoutTests : GameTest
     static void TapTarget() { var t = GameObject.Find("Target").transform.position; Run(FormattableString.Invariant($"tap {t.x} {t.y}")); }
 
     [Fact]
-    public void L17_OldTutorialLeadsFromTheTargetToDrawingAndPlaying()
+    public void L17_OldTutorialChecksTheDrawnPathThenFollowsTheLiveTreeSystemsWater()
     {
-        Host.LoadScene("OldTutorial");
-        Run("frames 1");
+        Run("scene OldTutorial", "wait 2");
         var old = UnityEngine.Object.FindObjectOfType<OldTutorial>();
         Assert.Equal("Grow your tree to win.", Text("TutorialText"));
-        Run("tap 0 0", "wait 1.6");
-        Assert.Equal(1, old.phaseNumber);
-        Assert.True(old.WaterTokens.activeSelf && GameObject.Find("Root(Clone)") != null);
-        Run("wait 0.5");
+        Run("tap 0 11.5", "wait 3");
         Assert.Equal("Draw a path to collect the most water.", Text("TutorialText"));
+        Run("drag 0 9 1 9"); // sideways, away from Water1
+        Assert.Equal("Let's draw a better path, press the undo button.", Text("TutorialText"));
         TapTarget();
+        Run("button UndoButton", "drag 0 9 0 8");
         Assert.Equal("Nice path. Press play to grow.", Text("TutorialText"));
         TapTarget();
-        Assert.Equal("Keep collecting water.", Text("TutorialText"));
-        Assert.Equal(4, old.phaseNumber);
-        SaveScript.AMD.NoOfTokens = 6;
-        Run("button PersistentTokenButton", "button PersistentTokenButton", "button PersistentTokenButton", "wait 3.5");
+        Turn(); // one water token
+        Assert.Equal(("Keep collecting water.", 4), (Text("TutorialText"), old.phaseNumber));
+        Run("drag 0 8.99 0 6.3");
+        Turn(); // Water1 to Water3: three tokens
         Assert.Equal("Use arrow keys to move the camera.", Text("TutorialText"));
-        Assert.True(GameObject.Find("Dirt_Shadow").GetComponent<SpriteRenderer>().enabled);
-        Run("key RightArrow");
+        Run("wait 3.5", "key RightArrow");
+        Assert.True(GameObject.Find("Dirt_Shadow").GetComponent<SpriteRenderer>().enabled); // the camera controller's intro ran
         Assert.Equal("Draw from the middle of a root to branch", Text("TutorialText"));
-        Run("tap 0 0");
+        Assert.InRange(Vector3.Distance(GameObject.Find("Target").transform.position, GameObject.Find("BranchPredict").transform.position), 0, 1);
+        TapTarget();
         Assert.Equal("Keep collecting water. Watch out for bad fungi.", Text("TutorialText"));
-        Run("button PersistentTokenButton", "button PersistentTokenButton", "button PersistentTokenButton");
+        Run("drag 0 7.6 1.9 6.55");
+        Turn(); // a branch through Water5-10
         Assert.Equal("Great moves. Grow your tree to win", Text("TutorialText"));
         TapTarget();
         Assert.Equal(("", 7), (Text("TutorialText"), old.phaseNumber));
@@ -45,7 +46,7 @@ public class EditorAndOldLayoutTests : GameTest
     {
         SaveScript.AMD.NoOfTokens = 2;
         Host.LoadScene("OldTutorial");
-        Run("button PersistentTokenButton", "button PersistentTokenButton");
+        Run("button CardTokenButton", "button CardTokenButton");
         var cards = UnityEngine.Object.FindObjectOfType<CardTokenController>();
         var bars = cards.GetComponentsInChildren<Image>().Where(im => im.name == "Bar").Select(im => im.color.Equals(Color.grey));
         Assert.Equal(new[] { false, false, true, true }, bars);
@@ -83,7 +84,7 @@ public class EditorAndOldLayoutTests : GameTest
     public void L20_BannerShowsTheTierCostsWithTheRootLineHiddenUntilItCloses()
     {
         Host.LoadScene("OldTutorial");
-        Run("tap 0 0", "frames 1");
+        Run("tap 0 11.5", "frames 1");
         var banner = UnityEngine.Object.FindObjectOfType<Banner>();
         var root = GameObject.FindGameObjectWithTag("RootCollider").GetComponent<LineRenderer>();
         Assert.Equal("6 7 8", string.Join(" ", banner.GetComponentsInChildren<TextMesh>().Select(t => t.text)));

@@ -46,14 +46,18 @@ public class OldTutorial : MonoBehaviour
 
     private bool mobileDevice;
 
+    private void Awake()
+    {
+        // Camera input stays off until phase 4 re-enables it. Switched off in Awake, before the
+        // camera controller's Start begins its intro.
+        Camera.main.GetComponent<CameraController>().enabled = false;
+    }
+
     private void Start()
     {
-        // Camera input stays off until phase 4 re-enables it.
-        Camera.main.GetComponent<CameraController>().enabled = false;
-
         rootPath = GameObject.Find("Root(Clone)");
         rootPath.SetActive(false);
-        rootColliders = GameObject.Find("RootColliders");
+        rootColliders = GameObject.Find("RootColliders_auto_gen");
         rootColliders.SetActive(false);
 
         trainingCursor = GameObject.Find("MouseMovement");

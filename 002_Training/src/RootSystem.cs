@@ -45,19 +45,20 @@ public class RootSystem : MonoBehaviour
     {
         new GameObject("RootColliders_auto_gen").transform.SetParent(transform);
         new GameObject("RootTraces_auto_gen").transform.SetParent(transform);
-    }
-
-    private void Start()
-    {
         resourceManager = GetComponent<ResourceManager>();
-        turnController = GetComponent<TurnController>();
-        turnController.StartWorldPhase.AddListener(handleStartWorldPhase);
 
-        // RootPath.Start hands these two to SetUpNewInstance.
+        // Made in Awake, so every script's Start finds the first root. RootPath.Start hands these
+        // two to SetUpNewInstance.
         RootPath first = newRoot(transform.position, Vector3.down);
         first.RootsRootSystem = this;
         first.RootsResourceManager = resourceManager;
         first.SpawnRootTipParticle();
+    }
+
+    private void Start()
+    {
+        turnController = GetComponent<TurnController>();
+        turnController.StartWorldPhase.AddListener(handleStartWorldPhase);
     }
 
     private void Update()
