@@ -94,10 +94,7 @@ public class RootCollider : MonoBehaviour
     branchPath.CalculatePath(clickedPoint);
     if (branchPath.deletePathButton != null)
     {
-        // The delete button is placed a quarter of the way along the trace path's children, or just
-        // in front of the branch's start while a rock keeps the trace empty.
-        Vector3 v = branchPath.tracePath.transform.childCount > 0 ? branchPath.tracePath.transform.GetChild(branchPath.tracePath.transform.childCount / 4).transform.position : branchPath.transform.position + new Vector3(0, 0, -.01f);
-        branchPath.deletePathButton.transform.position = v;
+        branchPath.deletePathButton.transform.position = deleteButtonPosition();
     }
   }
 
@@ -124,6 +121,14 @@ public class RootCollider : MonoBehaviour
       branchPath.ParticleSpin.tag = "Particle Spin";
     }
     branchPath.SpawnTrajectoryControl();
+  }
+
+  // The delete button is placed a quarter of the way along the trace path's children, or just in
+  // front of the branch's start while a rock keeps the trace empty.
+  Vector3 deleteButtonPosition()
+  {
+    Transform trace = branchPath.tracePath.transform;
+    return trace.childCount > 0 ? trace.GetChild(trace.childCount / 4).position : branchPath.transform.position + new Vector3(0, 0, -.01f);
   }
 
   // Update is called once per frame
@@ -160,8 +165,7 @@ public class RootCollider : MonoBehaviour
         branchPath.CalculatePath(clickedPoint);
         if (branchPath.deletePathButton != null)
         {
-            Vector3 v = branchPath.tracePath.transform.childCount > 0 ? branchPath.tracePath.transform.GetChild(branchPath.tracePath.transform.childCount / 4).transform.position : branchPath.transform.position + new Vector3(0, 0, -.01f);
-            branchPath.deletePathButton.transform.position =  v;
+            branchPath.deletePathButton.transform.position = deleteButtonPosition();
         }
         // The spin marker is removed once the path has more than one point and is only respawned
         // on release.
