@@ -140,7 +140,7 @@ public static class WorldScene
                 continue;
             var rs = ts.GetComponent<RootSystem>();
             Btn("ClearPathsButton", visuals.transform, rs.ClearEvent.Invoke);
-            Btn("PersistentTokenButton", visuals.transform, ts.GetComponent<ResourceManager>().UsePersistentToken);
+            Make.Obj<Text>("TokenCount", Btn("PersistentTokenButton", visuals.transform, ts.GetComponent<ResourceManager>().UsePersistentToken).transform);
             if (world != 1)
                 continue;
             var wt = ts.GetComponent<WaterTutorial>();

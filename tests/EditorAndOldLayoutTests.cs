@@ -15,7 +15,7 @@ public class EditorAndOldLayoutTests : GameTest
         Run("scene OldTutorial", "wait 2");
         var old = UnityEngine.Object.FindObjectOfType<OldTutorial>();
         Assert.Equal("Grow your tree to win.", Text("TutorialText"));
-        Run("tap 0 11.5", "wait 3");
+        Run("tap 0 11.5", "tap 0 9", "wait 3"); // the second tap lands where the hidden target went
         Assert.Equal("Draw a path to collect the most water.", Text("TutorialText"));
         Run("drag 0 9 1 9"); // sideways, away from Water1
         Assert.Equal("Let's draw a better path, press the undo button.", Text("TutorialText"));

@@ -27,7 +27,16 @@ public class EnemyAndBranchTests : GameTest
         Assert.True(branch.deletePathButton.activeSelf);
         Assert.NotNull(branch.trajectoryControlArrow);
         Assert.True(Camera.main.GetComponent<CameraController>().cameraControls);
+        Run("press 0 8.2", "wait 0.3");
+        Host.SetTouches(Vector2.zero, new Vector2(1, 1)); // a second finger as the first lets go
+        Run("release");
+        Host.SetTouches();
+        Run("wait 1", "press 0 8.2", "frames 2");
+        Assert.True(Camera.main.GetComponent<CameraController>().cameraControls); // the next press starts a new hold
+        Run("release");
         Turn();
+        Run("press -3 7", "wait 1", "move -3.5 7", "release"); // a hold away from the roots plans nothing
+        Assert.Null(RootSystem.GetFirstPlannedBranch());
         Run("press 0 8.14", "wait 1", "move 0.8 8.3", "release"); // the next turn's hold at the same split plans a new branch
         Assert.NotNull(RootSystem.GetFirstPlannedBranch());
     }
@@ -68,6 +77,24 @@ public class EnemyAndBranchTests : GameTest
         Turn(new Vector3(0, 8.99f), new Vector3(0, 8.5f));
         Assert.Equal(1.45f, shadow.lossyScale.x, 3);
         Assert.Equal(2f, corruption.localScale.x, 3); // a third size would pass its MaxSize of 2.5
+    }
+
+    [Fact]
+    public void L10_AMoleSetToRunBackwardsFromItsStartOrOnFromItsEndStaysOnItsPath()
+    {
+        SaveScript.AMD.SetLevel(2, 1);
+        Host.LoadScene(2);
+        var mole = GameObject.Find("Mole").GetComponent<MovingObject>();
+        mole.TraverseBackwards = true; // up from the path's last point, (2.8, 4.5)
+        Run("wait 3.5");
+        Assert.Equal(new Vector2(2.8f, 4.5f), (Vector2)mole.transform.position);
+        Assert.True(mole.transform.right.y > 0.99f || mole.transform.right.y < -0.99f);
+        Turn(new Vector3(0, 9), new Vector3(0, 8.4f));
+        Assert.Equal(6.5f, mole.transform.position.y, 2); // five steps, the first onto the point it stands on
+        Host.LoadScene(2);
+        GameObject.Find("Mole").GetComponent<MovingObject>().StartProgressPercentage = 1;
+        Run("wait 3.5");
+        Assert.Equal(5f, GameObject.Find("Mole").transform.position.y, 2); // one point short of the end
     }
 
     [Fact]

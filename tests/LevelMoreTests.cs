@@ -93,8 +93,11 @@ public class LevelMoreTests : GameTest
         Run("button PersistentTokenButton");
         var rm = Object.FindObjectOfType<ResourceManager>();
         Assert.Equal(new[] { 1, 1, 1 }, new[] { rm.waterTokens, rm.previewWaterTokensRemaining, SaveScript.AMD.NoOfTokens });
+        Assert.Equal("1", Text("TokenCount"));
+        Run("button PersistentTokenButton");
+        Assert.Null(GameObject.Find("PersistentTokenButton")); // no tokens left
         Restart();
-        Assert.Equal(1, SaveScript.AMD.NoOfTokens);
+        Assert.Equal(0, SaveScript.AMD.NoOfTokens);
     }
 
     [Fact]
@@ -114,6 +117,7 @@ public class LevelMoreTests : GameTest
         Assert.Equal("toggled TutorialToggle off", Run("toggle TutorialToggle"));
         Assert.True(box.IsMinimized && !tc.GetComponent<WaterTutorial>().tutorialActive && !tc.branchingTut.HelperButt.activeSelf);
         StartLevel(1, 2);
+        Assert.StartsWith("Thank you", Text("TutorialText")); // the box hidden for the intro is back
         Run("toggle TutorialToggle", "toggle TutorialToggle");
         Assert.True(Object.FindObjectOfType<TutorialController>().branchingTut.tutorialActive);
     }
@@ -150,6 +154,20 @@ public class LevelMoreTests : GameTest
             moved++;
         }
         Assert.True(moved > 0);
+        // Restarting the glow while it runs keeps a single spawner.
+        Object.FindObjectOfType<RootParticleSystem>().FireIntervalJitter = 0;
+        int once = Fired(1);
+        Run("button ClearPathsButton");
+        Assert.InRange(Fired(1), once / 2, once * 3 / 2);
+    }
+
+    // The root particles seen over the given seconds.
+    static int Fired(float seconds)
+    {
+        var seen = new HashSet<RootParticle>();
+        for (int i = 0; i < seconds * 60; i++, Run("frames 1"))
+            seen.UnionWith(Object.FindObjectsOfType<RootParticle>());
+        return seen.Count;
     }
 
     [Fact]

@@ -41,6 +41,8 @@ public class LevelTests : GameTest
         Turn();
     }
 
+    class FixedSteps : MonoBehaviour { public int Count; void FixedUpdate() { Count++; } }
+
     [Fact]
     public void L1_LevelStartZoomsInWithControlsLockedFacingTheLevel()
     {
@@ -65,6 +67,11 @@ public class LevelTests : GameTest
     {
         FirstTurn();
         var root = Roots[0];
+        Host.SetTouches(Vector2.zero, new Vector2(1, 1)); // a second finger refuses the press at the tip
+        Run("press 0 8.99");
+        Host.SetTouches();
+        Run("move -3 8.99", "release");
+        Assert.Empty(root.pathPoints);
         Run("drag 0 8.99 -6 8.99");
         Assert.Equal(17, root.pathPoints.Count); // the first point is free, then 16 of 0.3 from 5 units
         Assert.InRange(root.pathPoints.Last().transform.position.x, -5.2f, -5f);
@@ -150,7 +157,11 @@ public class LevelTests : GameTest
     public void L6_ATapOnTheTreeSpendsTheWaterRaisesTheTreeAndSavesTheTier()
     {
         DownToWater2();
-        Run("tap 0 10.3", "wait 2"); // the grow button does the same (LevelMoreTests)
+        // At 60 frames a second, one frame in six runs no 0.02 s physics step; the tap lands on one.
+        var probe = new GameObject("Probe").AddComponent<FixedSteps>();
+        for (int steps = -1; steps != probe.Count; Run("frames 1"))
+            steps = probe.Count;
+        Run("frames 5", "tap 0 10.3", "wait 2"); // the grow button does the same (LevelMoreTests)
         var tree = RootSystem.GetComponent<GrowHeight>();
         Assert.Equal(1, tree.currTierIndex);
         Assert.Equal(0f, Water.previewDistRemaining);
@@ -215,7 +226,13 @@ public class LevelTests : GameTest
         Run("drag 0 8.99 -1.5 8.99");
         var end = root.pathPoints.Last().transform;
         Assert.Equal(8.99f, end.position.y, 2);
-        Drag(root.trajectoryControlArrow.transform.position, new Vector3(-3f, 10.5f));
+        var arrow = root.trajectoryControlArrow.transform.position;
+        Host.SetTouches(Vector2.zero, new Vector2(1, 1)); // a second finger refuses the press on the arrow
+        Run(FormattableString.Invariant($"press {arrow.x} {arrow.y}"));
+        Host.SetTouches();
+        Run("move -3 10.5", "release");
+        Assert.Equal(8.99f, end.position.y, 2);
+        Drag(arrow, new Vector3(-3f, 10.5f));
         Assert.True(end.position.y > 9.1f, "end at " + end.position);
     }
 

@@ -39,9 +39,11 @@ public class Banner : MonoBehaviour
 		if (!displayed && (Time.time - startTime) > displayTime)
 		{
 			gameObject.SetActive(false);
-			// Assumes a RootCollider exists at this point; unlike the else branch, there is no
-			// null check here.
-			GameObject.FindGameObjectWithTag("RootCollider").GetComponent<LineRenderer>().enabled = true;
+			root = GameObject.FindGameObjectWithTag("RootCollider");
+			if (root != null)
+			{
+				root.GetComponent<LineRenderer>().enabled = true;
+			}
 			displayed = true;
 		}
 		else

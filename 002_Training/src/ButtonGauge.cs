@@ -157,10 +157,9 @@ public class ButtonGauge : MonoBehaviour
     {
         nextMedalIndex = 0;
         Animator anim = GrowButton.GetComponent<Animator>();
-        // Both flags are set while the index returns to 0; the next ShowGrowButton recomputes them
-        // from the index.
-        anim.SetBool(animMedalStates[0], true);
-        anim.SetBool(animMedalStates[1], true);
+        // Both flags are cleared as the index returns to 0, which shows no medals.
+        anim.SetBool(animMedalStates[0], false);
+        anim.SetBool(animMedalStates[1], false);
     }
 
     private void handleGrowButton()

@@ -174,6 +174,8 @@ public class CameraController : MonoBehaviour
         this.transform.position = targetPos;
 
         GameUtilities.SetUIVisualsActive(true);
+        if (TutorialMessageBox != null)
+            TutorialMessageBox.SetActive(true);
         this.cameraControls = true;
         GameUtilities.SetGameControlsLocked(false);
 

@@ -25,6 +25,7 @@ public class TreeUI : ScriptableObject
     public Vector3 NewPos;
 
     public bool OpenCard;
+    public Coroutine Moving;
     /// <summary>
     /// Fixed child paths: the card prefab layout and the tree's child order (2 holds the
     /// ResourceManager, 1 holds "GrowHeight") must match them.
@@ -151,10 +152,11 @@ public class CardTokenController : MonoBehaviour
 
                 Debug.Log("move1");
 
-                StopCoroutine(t.Move());
+                if (t.Moving != null)
+                    StopCoroutine(t.Moving);
 
                 Debug.Log("move2");
-                StartCoroutine(t.Move());
+                t.Moving = StartCoroutine(t.Move());
             }
         }
     }

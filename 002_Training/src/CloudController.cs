@@ -37,9 +37,7 @@ public class CloudController : MonoBehaviour
                     if (Vector3.Distance(spawning.transform.position, cloud.transform.position) < minDistance)
                     {
                         overlaps = true;
-                        // Reposition uses z 0 while the first placement uses 70, so the clouds
-                        // that had to move sit at a different depth.
-                        spawning.transform.position = new Vector3(Random.Range(right.transform.position.x, left.transform.position.x), Random.Range(top.transform.position.y, bottom.transform.position.y), 0); //reposition
+                        spawning.transform.position = new Vector3(Random.Range(right.transform.position.x, left.transform.position.x), Random.Range(top.transform.position.y, bottom.transform.position.y), 70); //reposition
                         break;
                     }
                 }

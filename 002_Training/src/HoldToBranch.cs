@@ -20,6 +20,7 @@ public class HoldToBranch : MonoBehaviour {
         // one touch.
         if(GameUtilities.GameControlsLocked || TurnController.WorldPhase || Input.touchCount > 1)
         {
+            holding = false;
             return;
         }
 
@@ -45,6 +46,7 @@ public class HoldToBranch : MonoBehaviour {
 
                 // 99 acts as the "nothing found yet" distance.
                 float closestDistance = 99;
+                rootc = null;
                 foreach(Collider2D col in colliders)
                 {
                     GameObject go = col.gameObject;

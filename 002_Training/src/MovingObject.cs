@@ -43,8 +43,8 @@ public class MovingObject : MonoBehaviour
 
     private void Start()
     {
-        SetPath(Path);
         backwards = TraverseBackwards;
+        SetPath(Path);
 
         // Mirrors the sprite for backward travel. It is mirrored again at every reversal.
         if(backwards)
@@ -88,8 +88,9 @@ public class MovingObject : MonoBehaviour
         pathGoesLeftToRight = path.GetComponent<DrawEnemyPath>().PathGoesLeftToRight;
 
         // For example, 0.5 of 10 points gives index 5, or 10 - 1 - 5 = 4 when traversing
-        // backwards.
-        int startingIndex = (int)(StartProgressPercentage * pathPoints.Count);
+        // backwards. A fraction of 1 starts one point short of the end, as setRotation looks one
+        // point ahead.
+        int startingIndex = Math.Min((int)(StartProgressPercentage * pathPoints.Count), pathPoints.Count - 2);
 
         pointIndex = TraverseBackwards ? pathPoints.Count - 1 - startingIndex : startingIndex;
         startIndex = pointIndex;

@@ -121,8 +121,8 @@ public class OldTutorial : MonoBehaviour
                 point = Camera.main.ScreenToWorldPoint(new Vector3(Input.mousePosition.x, Input.mousePosition.y));
 
                 point.z = 0;
-                // Clicks within 0.5 world units of the target count as hits.
-                if (Vector3.Distance(point, target.transform.position) < .5f)
+                // Clicks within 0.5 world units of the shown target count as hits.
+                if (target.activeSelf && Vector3.Distance(point, target.transform.position) < .5f)
                 {
 
                     target.transform.localScale = .1f * Vector3.one;
@@ -259,13 +259,12 @@ public class OldTutorial : MonoBehaviour
         {
             if (Input.GetMouseButtonDown(0))
             {
-                // Any click hides the target, even a miss away from play or undo.
-                target.SetActive(false);
                 point = Camera.main.ScreenToWorldPoint(new Vector3(Input.mousePosition.x, Input.mousePosition.y));
 
                 point.z = 0;
                 if (Vector3.Distance(point, target.transform.position) < .5f)
                 {
+                    target.SetActive(false);
                     tutorialText.text = "Keep collecting water.";
                     phaseNumber++;
                 }

@@ -94,6 +94,7 @@ public class Resource : MonoBehaviour
 
 	public void RestoreResource(){
 
+		CancelInvoke("deactivate");
 		this.gameObject.SetActive (true);
 
 		SizeOfResource += 1;

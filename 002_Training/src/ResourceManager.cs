@@ -82,6 +82,7 @@ public class ResourceManager : MonoBehaviour
         failScreen = GameObject.Find("WinFailScreensCanvas").transform.GetChild(2).GetComponent<FailScreen>();
         isProtected = false;
         tierTracking = GetComponentInChildren<GrowHeight>();
+        persistentTokenCount_BTN = GameObject.Find("PersistentTokenButton");
         UpdatePersistentTokenButton();
 
         // waterTokens is still 0 here, so the preview starts empty until the first world phase

@@ -43,8 +43,9 @@ public class RootParticleSystem : MonoBehaviour {
     public void RestartParticleEffect()
     {
         spawningParticles = true;
-        // Starts a second coroutine if one is already running, which would double the spawn rate.
-        // It uses the last particlePaths.
+        // A coroutine still waiting out its delay is stopped first, so only one spawns. It uses
+        // the last particlePaths.
+        StopAllCoroutines();
         StartCoroutine(handleParticleEffect());
     }
 
@@ -66,6 +67,7 @@ public class RootParticleSystem : MonoBehaviour {
 		{
 			particlePaths.Add(rootSystem.GetAllParentPoints(startPoints[i], roots[i]));
 		}
+		StopAllCoroutines();
 		StartCoroutine(handleParticleEffect());
 	}
 

@@ -273,8 +273,9 @@ public class RootPath : MonoBehaviour {
         clickedPoint.z = -0.01f;//slightly in front of root (will be behind root when it grows)
 
         if (HasPlannedBranch) {
-            // The branch's button is adopted before being destroyed here, so the reference points
-            // at the destroyed object.
+            // The root's own button goes first; the branch's button is then adopted before being
+            // destroyed here, so the reference points at the destroyed object.
+            Destroy(deletePathButton);
             deletePathButton = PlannedBranch.NewRootBranch.deletePathButton;
             Destroy(PlannedBranch.NewRootBranch.deletePathButton);
         }
@@ -282,7 +283,8 @@ public class RootPath : MonoBehaviour {
     }
 
     private void OnMouseDrag() {
-        if (GameUtilities.GameControlsLocked || TurnController.WorldPhase) {
+        // A press that OnMouseDown refused draws nothing.
+        if (GameUtilities.GameControlsLocked || TurnController.WorldPhase || !RootsRootSystem.DrawingFromRootTip) {
             return;
         }
 

@@ -17,6 +17,7 @@ public class TrajectoryControl : MonoBehaviour
         // Don't manipulate trajectory if another input is present
         if (Input.touchCount > 1)
         {
+            pivotPoint = null;
             return;
         }
 
@@ -37,6 +38,9 @@ public class TrajectoryControl : MonoBehaviour
     }
     
     private void OnMouseDrag() {
+        // A press refused by OnMouseDown has no pivot to turn around.
+        if (pivotPoint == null)
+            return;
         float prevAngle = this.transform.eulerAngles.z;
 
         Vector3 target = Camera.main.ScreenToWorldPoint(Input.mousePosition);

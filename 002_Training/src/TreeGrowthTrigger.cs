@@ -11,10 +11,8 @@ public class TreeGrowthTrigger : MonoBehaviour
         resourceManager = transform.parent.GetComponentInParent<ResourceManager>();
     }
 
-    void FixedUpdate()
+    void Update()
     {
-        // GetMouseButtonDown is reset each frame, so reading it in FixedUpdate can miss clicks or
-        // read one twice.
         if (Input.GetMouseButtonDown(0))
         {
             Vector2 mousepoint = (Vector2)(Camera.main.ScreenToWorldPoint(new Vector3(Input.mousePosition.x, Input.mousePosition.y)));

@@ -34,8 +34,8 @@ public class WinScreenText : MonoBehaviour
         }
         else
         {
-            // Any requirement other than 2 is reported as Gold.
-            string medalColor = (neededToAdvance == 2) ? "Silver" : "Gold";
+            // Any requirement other than 1 or 2 is reported as Gold.
+            string medalColor = (neededToAdvance == 1) ? "Bronze" : (neededToAdvance == 2) ? "Silver" : "Gold";
             TextBox.text = string.Format("Keep trying! You need {0} to advance!", medalColor);
             nextButton.GetComponent<Image>().color = Color.grey;
             nextButton.GetComponent<Button>().enabled = false;
@@ -52,7 +52,12 @@ public class WinScreenText : MonoBehaviour
                 showFaerie(1);
                 Faeries[2].SetActive(false);
                 break;
-            // Tiers other than 1 or 2, including 0, show all three faeries.
+            case 0:
+                Faeries[0].SetActive(false);
+                Faeries[1].SetActive(false);
+                Faeries[2].SetActive(false);
+                break;
+            // Tiers other than 0, 1 or 2 show all three faeries.
             default:
                 showFaerie(0);
                 showFaerie(1);

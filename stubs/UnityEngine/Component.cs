@@ -114,7 +114,10 @@ namespace UnityEngine
         public Coroutine StartCoroutine(string methodName, object value = null) =>
             Host.StartRoutine(this, Host.Call(this, methodName, value) as IEnumerator);
         public void StopCoroutine(IEnumerator routine) => Host.StopRoutines(c => c.routine == routine);
+        public void StopCoroutine(Coroutine routine) => Host.StopRoutines(c => c == routine);
+        public void StopAllCoroutines() => Host.StopRoutines(c => c.owner == this);
         public void Invoke(string methodName, float time) => Host.invokes.Add((this, methodName, Time.time + time, Host.Frame));
+        public void CancelInvoke(string methodName) => Host.invokes.RemoveAll(i => i.mb == this && i.name == methodName);
     }
 
     public class ScriptableObject : Object { }

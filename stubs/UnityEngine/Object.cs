@@ -36,5 +36,7 @@ namespace UnityEngine
 
         public static T FindObjectOfType<T>() where T : Object =>
             Host.Live().Where(g => g.activeInHierarchy).SelectMany(g => g.comps).OfType<T>().FirstOrDefault();
+        public static T[] FindObjectsOfType<T>() where T : Object =>
+            Host.Live().Where(g => g.activeInHierarchy).SelectMany(g => g.comps).OfType<T>().ToArray();
     }
 }

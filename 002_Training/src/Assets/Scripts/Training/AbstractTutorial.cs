@@ -286,9 +286,8 @@ namespace Assets.Scripts.Training
                 changeTextBox(promptIndex);
                 TutorialMessageBox.GetComponent<TextboxPopup>().MaximizeTextbox();
                 HelperButt.SetActive(false);
-                // Uses the previous lastPrompt, before the update below, so the back arrow only
-                // appears once an earlier prompt exists.
-                if (lastPrompt > 0)
+                // The back arrow only appears once an earlier prompt exists.
+                if (promptIndex > 0)
                 {
                     prevTutorialMsgArrow.SetActive(true);
                 }
