@@ -28,9 +28,7 @@ public class EnemyAndBranchTests : GameTest
         Assert.NotNull(branch.trajectoryControlArrow);
         Assert.True(Camera.main.GetComponent<CameraController>().cameraControls);
         Run("press 0 8.2", "wait 0.3");
-        Host.SetTouches(Vector2.zero, new Vector2(1, 1)); // a second finger as the first lets go
-        Run("release");
-        Host.SetTouches();
+        WithASecondFinger("release"); // as the first lets go
         Run("wait 1", "press 0 8.2", "frames 2");
         Assert.True(Camera.main.GetComponent<CameraController>().cameraControls); // the next press starts a new hold
         Run("release");

@@ -26,6 +26,14 @@ public abstract class GameTest : IDisposable
         return answer;
     }
 
+    // Runs typed commands with a second finger held on the screen.
+    protected static void WithASecondFinger(params string[] lines)
+    {
+        Host.SetTouches(Vector2.zero, new Vector2(1, 1));
+        Run(lines);
+        Host.SetTouches();
+    }
+
     // The text of the UI Text named name.
     protected static string Text(string name) { return GameObject.Find(name).GetComponent<UnityEngine.UI.Text>().text; }
 

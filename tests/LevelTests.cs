@@ -67,9 +67,7 @@ public class LevelTests : GameTest
     {
         FirstTurn();
         var root = Roots[0];
-        Host.SetTouches(Vector2.zero, new Vector2(1, 1)); // a second finger refuses the press at the tip
-        Run("press 0 8.99");
-        Host.SetTouches();
+        WithASecondFinger("press 0 8.99"); // which refuses the press at the tip
         Run("move -3 8.99", "release");
         Assert.Empty(root.pathPoints);
         Run("drag 0 8.99 -6 8.99");
@@ -227,9 +225,7 @@ public class LevelTests : GameTest
         var end = root.pathPoints.Last().transform;
         Assert.Equal(8.99f, end.position.y, 2);
         var arrow = root.trajectoryControlArrow.transform.position;
-        Host.SetTouches(Vector2.zero, new Vector2(1, 1)); // a second finger refuses the press on the arrow
-        Run(FormattableString.Invariant($"press {arrow.x} {arrow.y}"));
-        Host.SetTouches();
+        WithASecondFinger(FormattableString.Invariant($"press {arrow.x} {arrow.y}")); // which refuses the press on the arrow
         Run("move -3 10.5", "release");
         Assert.Equal(8.99f, end.position.y, 2);
         Drag(arrow, new Vector3(-3f, 10.5f));
