@@ -108,7 +108,8 @@ public class CardTokenController : MonoBehaviour
             trees[0] = GameObject.Find("WholeTreeSystem");
         }
 
-        Setup();
+        if (treeCards == null)
+            Setup();
     }
 
     public void ToggleCard()

@@ -25,8 +25,9 @@ public class FairyNotificationController : MonoBehaviour {
             if (GetComponent<Collider2D>().bounds.Contains(mousepoint)) // mouse pos matches up with this collider 
             {
                 SpeechBubble.SetActive(!SpeechBubble.activeSelf);
-                // Each click starts another timer, so an earlier timer can hide a bubble just
+                // Each click restarts the timer, so an earlier timer cannot hide a bubble just
                 // reopened.
+                StopAllCoroutines();
                 StartCoroutine(deactivateSpeechBubble(SpeechBubbleDeactivateInterval));
             }
         }
