@@ -75,20 +75,20 @@ public class AudioPlayer : MonoBehaviour
         // Array.Copy throw.
         AudioSource[] sources = GetComponents<AudioSource>();
 
-        int enumLen1 = System.Enum.GetNames(typeof(InGameSFX)).Length;
-        int enumLen2 = System.Enum.GetNames(typeof(BackgroundMusic)).Length;
-        int enumLen3 = System.Enum.GetNames(typeof(Ambience)).Length;
-        int enumLen4 = System.Enum.GetNames(typeof(MenuSFX)).Length;
+        int inGameSFXCount = System.Enum.GetNames(typeof(InGameSFX)).Length;
+        int backgroundMusicCount = System.Enum.GetNames(typeof(BackgroundMusic)).Length;
+        int ambienceCount = System.Enum.GetNames(typeof(Ambience)).Length;
+        int menuSFXCount = System.Enum.GetNames(typeof(MenuSFX)).Length;
 
-        inGameSFXSources = new AudioSource[enumLen1];
-        backgroundMusicSources = new AudioSource[enumLen2];
-        ambienceSources = new AudioSource[enumLen3];
-        menuSFXSources = new AudioSource[enumLen4];
+        inGameSFXSources = new AudioSource[inGameSFXCount];
+        backgroundMusicSources = new AudioSource[backgroundMusicCount];
+        ambienceSources = new AudioSource[ambienceCount];
+        menuSFXSources = new AudioSource[menuSFXCount];
 
-        System.Array.Copy(sources, 0, inGameSFXSources, 0, enumLen1);
-        System.Array.Copy(sources, enumLen1, backgroundMusicSources, 0, enumLen2);
-        System.Array.Copy(sources, enumLen1 + enumLen2, ambienceSources, 0, enumLen3);
-        System.Array.Copy(sources, enumLen1 + enumLen2 + enumLen3, menuSFXSources, 0, enumLen4);
+        System.Array.Copy(sources, 0, inGameSFXSources, 0, inGameSFXCount);
+        System.Array.Copy(sources, inGameSFXCount, backgroundMusicSources, 0, backgroundMusicCount);
+        System.Array.Copy(sources, inGameSFXCount + backgroundMusicCount, ambienceSources, 0, ambienceCount);
+        System.Array.Copy(sources, inGameSFXCount + backgroundMusicCount + ambienceCount, menuSFXSources, 0, menuSFXCount);
 
     }
 

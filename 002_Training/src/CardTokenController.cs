@@ -34,19 +34,18 @@ public class TreeUI : ScriptableObject
     {
         TreeCard = card;
 
-        var z = card.transform.GetChild(0).GetChild(0).GetChild(0).GetChild(0);
-        TreeGainBar = z.GetChild(1).GetComponent<Image>();
-        TreeNeedBar = z.GetChild(2).GetChild(0).GetComponent<Image>();
+        var meters = card.transform.GetChild(0).GetChild(0).GetChild(0).GetChild(0);
+        TreeGainBar = meters.GetChild(1).GetComponent<Image>();
+        TreeNeedBar = meters.GetChild(2).GetChild(0).GetComponent<Image>();
 
-        var t = z.GetChild(2).GetChild(1);
+        var waterBars = meters.GetChild(2).GetChild(1);
         Smash = card.transform.GetChild(1).GetChild(0).GetChild(1).GetChild(1).GetComponent<Text>();
 
         // One bar image per child of the bar container, so the bar count follows the prefab.
-        int l = t.childCount;
-        TreeBar = new Image[l];
+        TreeBar = new Image[waterBars.childCount];
         for (int i = 0;i<TreeBar.Length;i++)
         {
-            TreeBar[i] = t.GetChild(i).GetComponent<Image>();
+            TreeBar[i] = waterBars.GetChild(i).GetComponent<Image>();
         }
 
         TreeCardAni = card.GetComponent<Animator>();
@@ -54,9 +53,9 @@ public class TreeUI : ScriptableObject
         TreeResource = tree.transform.GetChild(2).GetComponent<ResourceManager>();
         TreeGrow = tree.transform.GetChild(1).Find("GrowHeight").GetComponent<GrowHeight>();
 
-        var b = TreeCard.transform.GetChild(1).GetComponent<Button>();
+        var openButton = TreeCard.transform.GetChild(1).GetComponent<Button>();
         // The card's second child acts as its open/close button.
-        b.onClick.AddListener(ToggleCard);
+        openButton.onClick.AddListener(ToggleCard);
     }
 
     public void ToggleCard()
@@ -112,52 +111,52 @@ public class CardTokenController : MonoBehaviour
             Setup();
     }
 
-    public void ToggleCard()
+    public void LayoutChangedCards()
     {
-        bool b = false;
+        bool anyChanged = false;
         // Any changed card triggers a full relayout, but only the first flag found is cleared, so
         // other set flags cause more relayouts on later frames.
         foreach (var c in treeCards)
         {
             if (c.Changed)
             {
-                b = true;
+                anyChanged = true;
                 c.Changed = false;
                 break;
             }
         }
 
-        if (b)
+        if (anyChanged)
         {
             
-            int f = 0;
-            int l = 0;
+            int openCardsBefore = 0;
+            int cardIndex = 0;
 
             Debug.Log("move4");
 
-            foreach (TreeUI t in treeCards)
+            foreach (TreeUI card in treeCards)
             {
-                t.OldPos = t.TreeCard.transform.localPosition;
+                card.OldPos = card.TreeCard.transform.localPosition;
                 // Cards are 60 apart plus 150 for each open card before this one; e.g. the third
                 // card with only the first open goes to 2*60 + 1*150 = 270.
-                t.NewPos = new Vector3(l * 60 + f*150,0,0);
+                card.NewPos = new Vector3(cardIndex * 60 + openCardsBefore*150,0,0);
 
-                Debug.Log(t.NewPos + " " + t.TreeCard.name);
+                Debug.Log(card.NewPos + " " + card.TreeCard.name);
 
-                t.PercentMoved = 0;
-                l++; 
-                if (t.OpenCard)
+                card.PercentMoved = 0;
+                cardIndex++; 
+                if (card.OpenCard)
                 {
-                    f++;
+                    openCardsBefore++;
                 }
 
                 Debug.Log("move1");
 
-                if (t.Moving != null)
-                    StopCoroutine(t.Moving);
+                if (card.Moving != null)
+                    StopCoroutine(card.Moving);
 
                 Debug.Log("move2");
-                t.Moving = StartCoroutine(t.Move());
+                card.Moving = StartCoroutine(card.Move());
             }
         }
     }
@@ -168,10 +167,10 @@ public class CardTokenController : MonoBehaviour
 
         for (int i = 0; i < treeCards.Length;i++)
         {
-            var c = Instantiate(CardPrefab, transform);
+            var card = Instantiate(CardPrefab, transform);
             // The starting offset matches the closed-card spacing of 60 per index.
-            c.transform.localPosition = c.transform.localPosition + new Vector3(i *60, 0,0);
-            treeCards[i] = new TreeUI(trees[i], c);
+            card.transform.localPosition = card.transform.localPosition + new Vector3(i *60, 0,0);
+            treeCards[i] = new TreeUI(trees[i], card);
 
             Debug.Log(treeCards[i].TreeCard.transform.GetChild(1).name);
         }
@@ -193,18 +192,18 @@ public class CardTokenController : MonoBehaviour
     void Update()
     {
         
-        foreach(TreeUI T in treeCards)
+        foreach(TreeUI treeCard in treeCards)
         {
-            UpdateTree(T);
+            UpdateTree(treeCard);
         }
 
-        ToggleCard();
+        LayoutChangedCards();
     }
 
     private void UpdateTree(TreeUI treeUI)
     {
         int TokensLeft = treeUI.TreeResource.previewWaterTokensRemaining;
-        int l = treeUI.TreeResource.waterTokens;
+        int waterTokens = treeUI.TreeResource.waterTokens;
         treeUI.Smash.text = "" + treeUI.TreeResource.BreakRocksCountDown;
 
         // E.g. 5 tokens with 3 preview tokens left and 8 bars: bars 0–2 are active, 3–4 used, 5–7
@@ -215,7 +214,7 @@ public class CardTokenController : MonoBehaviour
             {
                 treeUI.TreeBar[i].color = active;
             }
-            else if (i >= l )
+            else if (i >= waterTokens )
             {
                 treeUI.TreeBar[i].color = notavailable;
             }

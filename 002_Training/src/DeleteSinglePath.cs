@@ -17,14 +17,14 @@ public class DeleteSinglePath : MonoBehaviour {
     AudioPlayer.instance.PlaySFX(AudioPlayer.InGameSFX.DeletePath);
 
     // If no trace path has any children, nothing is drawn any more, so HasDrawn is cleared.
-    GameObject[] Waters = GameObject.FindGameObjectsWithTag("Trace Path");
-    bool hasRootPos = false;
-    foreach (GameObject root in Waters) {
-      if (root.transform.childCount > 0) {
-        hasRootPos = true;
+    GameObject[] tracePaths = GameObject.FindGameObjectsWithTag("Trace Path");
+    bool anyPathDrawn = false;
+    foreach (GameObject tracePath in tracePaths) {
+      if (tracePath.transform.childCount > 0) {
+        anyPathDrawn = true;
       }
     }
-    if (!hasRootPos) {
+    if (!anyPathDrawn) {
       thisRootPath.RootsRootSystem.HasDrawn = false;
     }
 

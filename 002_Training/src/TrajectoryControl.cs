@@ -25,16 +25,16 @@ public class TrajectoryControl : MonoBehaviour
         ThisRootPath.RootsRootSystem.DrawingFromRootTip = true;
         // Counts the trace children; the last numEndPoints become the handle and the child before
         // them is the pivot.
-        int lastPointIndex = ThisRootPath.tracePath.transform.childCount;
+        int pointCount = ThisRootPath.tracePath.transform.childCount;
         
         lastPoints = new List<Transform>();
         int i;
         for (i = 1; i < numEndPoints + 1; i++) {
-            lastPoints.Add(ThisRootPath.tracePath.transform.GetChild(lastPointIndex - i).transform);
+            lastPoints.Add(ThisRootPath.tracePath.transform.GetChild(pointCount - i).transform);
         }
         // After the loop i is numEndPoints+1, so this is the child just before the end points. It
         // needs numEndPoints+1 children.
-        pivotPoint = ThisRootPath.tracePath.transform.GetChild(lastPointIndex - i).transform;
+        pivotPoint = ThisRootPath.tracePath.transform.GetChild(pointCount - i).transform;
     }
     
     private void OnMouseDrag() {
@@ -65,7 +65,7 @@ public class TrajectoryControl : MonoBehaviour
         this.transform.eulerAngles = GameUtilities.EulersFromVect3(dir);
 
         // Places this handle 1.5 units past the first end point along the drag direction.
-        Vector3 newPos = lastPoints[0].position + dir * 1.5f;
+        Vector3 newPos = lastPoints[0].position + dir * GameConstants.TRAJECTORY_CONTROL_DIST;
         newPos.z = this.transform.position.z;
         this.transform.position = newPos;
 
