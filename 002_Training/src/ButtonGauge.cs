@@ -125,7 +125,7 @@ public class ButtonGauge : MonoBehaviour
 
         // Medals below nextMedalIndex are shown: 0 shows none, 1 shows Silver, 2 or more show
         // Silver and Gold.
-        for (int i = 0; i < 2; i++)
+        for (int i = 0; i < animMedalStates.Length; i++)
         {
             if (i < nextMedalIndex)
             {

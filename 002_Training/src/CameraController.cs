@@ -107,7 +107,7 @@ public class CameraController : MonoBehaviour
 
         // Each level sits 120 degrees further clockwise, so level 1 needs no turn and level 3
         // turns -240 degrees.
-        camera.transform.RotateAround(rotatePoint, Vector3.forward, -120 * (levelRotationNumber - 1));
+        camera.transform.RotateAround(rotatePoint, Vector3.forward, -120 * (levelRotationNumber - GameConstants.LEVEL_OFFSET));
 
         // Recorded after the rotation so the dock belongs to the current level; zoomInOnLevel and
         // GoToTree both aim at it.

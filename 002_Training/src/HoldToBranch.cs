@@ -39,7 +39,7 @@ public class HoldToBranch : MonoBehaviour {
             if (holdDuration > holdDelay && transform.Find("RootColliders_auto_gen").childCount > 1 && !GetComponent<RootSystem>().DrawingFromRootTip)
             {
                 Vector3 mousePos = Camera.main.ScreenToWorldPoint(new Vector3(Input.mousePosition.x, Input.mousePosition.y));
-                mousePos.z = -.01f;
+                mousePos.z = GameConstants.COLLIDER_Z_POSITION;
 
                 // Find closest root collider
                 Collider2D[] colliders = Physics2D.OverlapCircleAll(new Vector2(mousePos.x, mousePos.y), 0.7f, 1);

@@ -191,7 +191,7 @@ public class RootCollider : MonoBehaviour
         branchPath.deletePathButton.GetComponent<DeleteSinglePath>().thisRootPath = branchPath;
         branchPath.deletePathButton.SetActive(false);
 
-        clickedPoint.z = -0.01f;
+        clickedPoint.z = GameConstants.COLLIDER_Z_POSITION;
         branchPath.SpawnRootTipParticle();
         branchPath.RootsRootSystem.Vibrate.VibrateiOS();
       }

@@ -61,7 +61,7 @@ public class RootPath : MonoBehaviour {
         // SetUpNewInstance will be called after pool is resized
         Direction = Vector3.down;
         // Tips sit at z -0.01, slightly in front of the scene.
-        transform.position = new Vector3(transform.position.x, transform.position.y, -0.01f);
+        transform.position = new Vector3(transform.position.x, transform.position.y, GameConstants.COLLIDER_Z_POSITION);
         UpdateGrowthDirection(Vector3.down);
         lr = GetComponent<LineRenderer>();
         firstLinePoint = transform.position.RoundVec();
@@ -163,7 +163,7 @@ public class RootPath : MonoBehaviour {
 
     public void GrowToPoint(Vector3 newPoint) {
         //We need the lastCircle variable in world coordinates becasue its position is going to be relative to its parent
-        Vector3 newPos = new Vector3(newPoint.x, newPoint.y, -0.01f);
+        Vector3 newPos = new Vector3(newPoint.x, newPoint.y, GameConstants.COLLIDER_Z_POSITION);
 
         lr.positionCount++;
         lr.SetPosition(lr.positionCount - 1, newPos.RoundVec());
@@ -270,7 +270,7 @@ public class RootPath : MonoBehaviour {
         }
 
         clickedPoint = Camera.main.ScreenToWorldPoint(new Vector3(Input.mousePosition.x, Input.mousePosition.y));
-        clickedPoint.z = -0.01f;//slightly in front of root (will be behind root when it grows)
+        clickedPoint.z = GameConstants.COLLIDER_Z_POSITION;//slightly in front of root (will be behind root when it grows)
 
         if (HasPlannedBranch) {
             // The root's own button goes first; the branch's button is then adopted before being
@@ -289,7 +289,7 @@ public class RootPath : MonoBehaviour {
         }
 
         clickedPoint = Camera.main.ScreenToWorldPoint(new Vector3(Input.mousePosition.x, Input.mousePosition.y));
-        clickedPoint.z = -0.01f;//slightly in front of root (will be behind root when it grows)
+        clickedPoint.z = GameConstants.COLLIDER_Z_POSITION;//slightly in front of root (will be behind root when it grows)
 
         CalculatePath(clickedPoint);
 
@@ -335,7 +335,7 @@ public class RootPath : MonoBehaviour {
 
     public void SpawnTrajectoryControl() {
         // At least two trace points are needed to get an end direction.
-        if (tracePath.transform.childCount < 3) {
+        if (tracePath.transform.childCount < GameConstants.MIN_PATH_LEN_FOR_TRAJECTORY_CONTROL) {
             return;
         }
 
@@ -352,7 +352,7 @@ public class RootPath : MonoBehaviour {
         Vector3 endDirection = Vector3.Normalize(endPoint - tracePath.transform.GetChild(tracePath.transform.childCount - 2).transform.position);
 
         // The arrow sits 1.5 units beyond the end of the trace, keeping its own z.
-        Vector3 newArrowPosition = endPoint + endDirection * 1.5f;
+        Vector3 newArrowPosition = endPoint + endDirection * GameConstants.TRAJECTORY_CONTROL_DIST;
         newArrowPosition.z = trajectoryControlArrow.transform.position.z;
         trajectoryControlArrow.transform.position = newArrowPosition;
 
@@ -363,14 +363,14 @@ public class RootPath : MonoBehaviour {
         if (growing || frozen) {
             return;
         }
-        newPos.z = -0.01f;
+        newPos.z = GameConstants.COLLIDER_Z_POSITION;
         // New segments extend from the last planned point, or from the tip if nothing is planned
         // yet.
-        Vector3 currentPath = pathPoints.Count > 0 ? pathPoints[pathPoints.Count - 1].transform.position : transform.position;
+        Vector3 segmentStart = pathPoints.Count > 0 ? pathPoints[pathPoints.Count - 1].transform.position : transform.position;
 
         // The whole new segment is rejected if it touches any impassable collider that is not
         // breakable, or any rock when no break charges remain.
-        RaycastHit2D[] lineArray = Physics2D.LinecastAll(currentPath, newPos, LayerMask.GetMask(new string[] { "Impassable" }));
+        RaycastHit2D[] lineArray = Physics2D.LinecastAll(segmentStart, newPos, LayerMask.GetMask(new string[] { "Impassable" }));
 
         foreach (RaycastHit2D hit in lineArray) {
             if (hit.collider) {
@@ -390,7 +390,7 @@ public class RootPath : MonoBehaviour {
             if (newPos.RoundVec() == transform.position.RoundVec()) {//To avoid lookrotation 0,0,0 error
                 newPos.x += Mathf.Pow(10, -3.0f);
             }
-            Vector3 firstPoint = Vector3.MoveTowards(transform.position, newPos, 0.3f);
+            Vector3 firstPoint = Vector3.MoveTowards(transform.position, newPos, GameConstants.DIST_BETWEEN_ROOT_TRACE_POINTS);
             extendPath(firstPoint);
         }
         Vector3 lastPoint = pathPoints[pathPoints.Count - 1].transform.position;
@@ -399,20 +399,20 @@ public class RootPath : MonoBehaviour {
         // The path is filled with points every 0.3 units. For a 1.0 unit drag, points land at 0.3,
         // 0.6 and 0.9. The leftover 0.1 is measured again from the last placed point on the next
         // drag.
-        if (AB.magnitude > 0.3f) {//pretracing path
+        if (AB.magnitude > GameConstants.DIST_BETWEEN_ROOT_TRACE_POINTS) {//pretracing path
 
-            Vector3 incrementalAB = 0.3f * Vector3.Normalize(AB);
+            Vector3 incrementalAB = GameConstants.DIST_BETWEEN_ROOT_TRACE_POINTS * Vector3.Normalize(AB);
             Vector3 pointCheck = lastPoint + incrementalAB;
             while (Vector3.Distance(pointCheck, lastPoint) < AB.magnitude) {
 
                 // Shouldn't happen, but sometimes GrowToPoint will exceed actual world limit
-                if (!RootsResourceManager.TryPreviewPath(0.3f)) {
+                if (!RootsResourceManager.TryPreviewPath(GameConstants.DIST_BETWEEN_ROOT_TRACE_POINTS)) {
                     RootsRootSystem.SetAllRootTipParticlesShown(false);
                     break;
                 }
 
                 // This accumulated length is what CancelPath refunds when the path is cleared.
-                pathDistanceDrawn += 0.3f;
+                pathDistanceDrawn += GameConstants.DIST_BETWEEN_ROOT_TRACE_POINTS;
                 extendPath(pointCheck);
                 pointCheck += incrementalAB;
             }
@@ -461,7 +461,7 @@ public class RootPath : MonoBehaviour {
     }
 
     public Vector3[] SplitRootAtPosition(Vector3 splitPos) {
-        splitPos.z = -0.01f;
+        splitPos.z = GameConstants.COLLIDER_Z_POSITION;
         Vector3[] pointsArray = new Vector3[lr.positionCount];
         lr.GetPositions(pointsArray);
         // Array.IndexOf compares exact values, so splitPos must equal a stored, rounded point. If
@@ -484,7 +484,7 @@ public class RootPath : MonoBehaviour {
     }
 
     public Vector3[] GetRootPointsBefore(Vector3 point) {
-        point.z = -0.01f;
+        point.z = GameConstants.COLLIDER_Z_POSITION;
         Vector3[] pointsArray = new Vector3[lr.positionCount];
         lr.GetPositions(pointsArray);
         int endIndex = System.Array.IndexOf(pointsArray, point);

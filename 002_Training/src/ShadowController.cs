@@ -10,7 +10,7 @@ public class ShadowController : MonoBehaviour
         if (levelRotationNumber < 0)
             levelRotationNumber = 1;
 
-        this.transform.eulerAngles = new Vector3(0, 0, -120 * (levelRotationNumber - 1));
+        this.transform.eulerAngles = new Vector3(0, 0, -120 * (levelRotationNumber - GameConstants.LEVEL_OFFSET));
     }
 
     public void RotateShadowOneLevel()
