@@ -10,7 +10,7 @@ public static class GameConstants
     public const float LINE_RENDERER_POINT_SPACING = 0.1f;
     public const float COLLIDER_Z_POSITION = -0.01f;
     public const float WATER_WHEEL_X_OFFSET = 25f;
-    public const float WATER_WHEET_Y_OFFSET = 20f;
+    public const float WATER_WHEEL_Y_OFFSET = 20f;
     /// <summary>
     /// Used by CameraController and ShadowController.
     /// </summary>

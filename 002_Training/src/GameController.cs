@@ -32,8 +32,7 @@ public class GameController : MonoBehaviour
         // Requires a parent; throws when the object has none.
         if (this.transform.parent.name == "WorldPrefab")
         {
-            WorldManager wm = GameObject.Find("WorldManager").GetComponent<WorldManager>();
-            wm.PrepareSceneForTransition();
+            GameObject.Find("WorldManager").GetComponent<WorldManager>().PrepareSceneForTransition();
         }
 
         LoadScreen();
@@ -42,21 +41,21 @@ public class GameController : MonoBehaviour
 
     public void LoadScene(int sceneInt)
     {
-        int level = 1;
-        // Splits a flat scene number into a level and a stage of 1 to 3: 7 gives level 3, stage 1;
-        // 3 gives level 1, stage 3.
+        int world = 1;
+        // Splits a flat scene number into a world and a level of 1 to 3: 7 gives world 3, level 1;
+        // 3 gives world 1, level 3.
         while (sceneInt > 3)
         {
-            level++;
+            world++;
             sceneInt -= 3;
         }
 
-        SaveScript.AMD.SetLevel(level, sceneInt);
+        SaveScript.AMD.SetLevel(world, sceneInt);
 
 
         LoadScreen();
-        // Loads the scene whose build index equals the level, not the flat number.
-        StartCoroutine(loadScene(level));
+        // Loads the scene whose build index equals the world, not the flat number.
+        StartCoroutine(loadScene(world));
     }
 
     IEnumerator loadScene(string sceneName, int waitTime)

@@ -19,7 +19,7 @@ public class GrowHeight : MonoBehaviour
     public GameObject T3_treeSprite; // to disableing then enabling
 
     private TextMesh costLabel;
-    private Slider levelEditorTeirSlider;
+    private Slider levelEditorTierSlider;
     public Button nextLevelButton;
     private GoalsUI[] goals;
 
@@ -54,7 +54,7 @@ public class GrowHeight : MonoBehaviour
         try {
             // Outside the level editor Find returns null, so GetComponent throws and the slider
             // stays null.
-            levelEditorTeirSlider = GameObject.Find("LevelEditorTeirSlider").GetComponent<Slider>();
+            levelEditorTierSlider = GameObject.Find("LevelEditorTeirSlider").GetComponent<Slider>();
         } catch {
             // not in editor
         }
@@ -73,7 +73,7 @@ public class GrowHeight : MonoBehaviour
     public void UpdateTiersToWin()
     {
         // b/t 0 min/max levels
-        TiersToUnlockNextLevel = Mathf.Clamp((int)levelEditorTeirSlider.value, 0, 3);
+        TiersToUnlockNextLevel = Mathf.Clamp((int)levelEditorTierSlider.value, 0, 3);
     }
 
     public bool TryShowBanners(bool earlyBanners = false, bool force = false)

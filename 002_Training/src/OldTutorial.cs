@@ -17,14 +17,14 @@ public class OldTutorial : MonoBehaviour
         rootColliders,
         branchPredict,
         trainingCursor,
-        trainingCursor2,
+        cameraCursor,
         tree1,
         tree2;
 
     private Vector3 cursorOrigin,
         cursorEndPoint,
-        cursor2Origin,
-        cursor2EndPoint,
+        cameraCursorOrigin,
+        cameraCursorEndPoint,
         point,
         undoLocation,
         playLocation,
@@ -68,23 +68,23 @@ public class OldTutorial : MonoBehaviour
 
         trainingCursor.SetActive(false);
     
-        trainingCursor2 = GameObject.Find("CameraMovement");
-        cursor2Origin = trainingCursor2.transform.position;
-        cursor2EndPoint = new Vector3(cursor2Origin.x - 2, cursor2Origin.y, 0f);
+        cameraCursor = GameObject.Find("CameraMovement");
+        cameraCursorOrigin = cameraCursor.transform.position;
+        cameraCursorEndPoint = new Vector3(cameraCursorOrigin.x - 2, cameraCursorOrigin.y, 0f);
 
-        trainingCursor2.SetActive(false);
+        cameraCursor.SetActive(false);
 
         // Never set anywhere, so it is always false here: the touch child is hidden and the
         // desktop hints are used.
         if (mobileDevice)
         {
             trainingCursor.transform.GetChild(0).gameObject.SetActive(false);
-            trainingCursor2.transform.GetChild(0).gameObject.SetActive(false);
+            cameraCursor.transform.GetChild(0).gameObject.SetActive(false);
         }
         else
         {
             trainingCursor.transform.GetChild(1).gameObject.SetActive(false);
-            trainingCursor2.transform.GetChild(1).gameObject.SetActive(false);
+            cameraCursor.transform.GetChild(1).gameObject.SetActive(false);
         }
 
         target = GameObject.Find("Target");
@@ -296,7 +296,7 @@ public class OldTutorial : MonoBehaviour
                     tutorialText.text = "Use arrow keys to move the camera.";
                 }
 
-                trainingCursor2.SetActive(true);
+                cameraCursor.SetActive(true);
                 phaseNumber++;
             }
         }
@@ -312,14 +312,14 @@ public class OldTutorial : MonoBehaviour
             {
                 targetBranchPoint();
                 tutorialText.text = "Draw from the middle of a root to branch";
-                trainingCursor2.SetActive(false);
+                cameraCursor.SetActive(false);
                 phaseNumber++;
             }
             if (Input.GetKeyDown(KeyCode.RightArrow) || Input.GetKeyDown(KeyCode.DownArrow))
             {
                 targetBranchPoint();
                 tutorialText.text = "Draw from the middle of a root to branch";
-                trainingCursor2.SetActive(false);
+                cameraCursor.SetActive(false);
                 phaseNumber++;
             }
 
@@ -411,13 +411,13 @@ public class OldTutorial : MonoBehaviour
 
     private void moveCameraPanTraining()
     {
-        if (Vector3.Distance(trainingCursor2.transform.position, cursor2EndPoint) < .2)
+        if (Vector3.Distance(cameraCursor.transform.position, cameraCursorEndPoint) < .2)
         {
-            trainingCursor2.transform.position = cursor2Origin;
+            cameraCursor.transform.position = cameraCursorOrigin;
         }
         else
         {
-            trainingCursor2.transform.position = Vector3.MoveTowards(trainingCursor2.transform.position, cursor2EndPoint, .017f);
+            cameraCursor.transform.position = Vector3.MoveTowards(cameraCursor.transform.position, cameraCursorEndPoint, .017f);
         }
     }
     /// <summary>

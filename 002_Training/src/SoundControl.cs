@@ -173,11 +173,10 @@ public class SoundControl : MonoBehaviour
         mutedMusic();
     }
 
-    float VolumeGet(Slider sliderSpef)
+    float VolumeGet(Slider slider)
     {
         // A slider value not in the table throws KeyNotFoundException.
-        float saveTheVolume = volumes[sliderSpef.value];
-        return saveTheVolume;
+        return volumes[slider.value];
     }
     float ValueGet(float SavedPref)
     {
@@ -188,8 +187,7 @@ public class SoundControl : MonoBehaviour
         {
             valueVolume.Add(pair.Value, pair.Key);
         }
-        float k = valueVolume[SavedPref];
-        return k;
+        return valueVolume[SavedPref];
     }
 
     

@@ -21,8 +21,8 @@ public class ToggleImage : MonoBehaviour
     /// </summary>
     public void OffOn()
     {
-        Toggle cc = this.gameObject.GetComponent<Toggle>();
-        if (cc.isOn == true)
+        Toggle toggle = this.gameObject.GetComponent<Toggle>();
+        if (toggle.isOn == true)
         {
             ToggleOffIMG.enabled = false;
             ToggleOnIMG.enabled = true;

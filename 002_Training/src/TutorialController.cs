@@ -32,10 +32,10 @@ public class TutorialController : MonoBehaviour
 
         // Moving to the next level in the same scene starts the next tutorial here rather than in
         // Start.
-        TransitionToNextLevel.onClick.AddListener(delegate { handleTranisition(); });
+        TransitionToNextLevel.onClick.AddListener(delegate { handleTransition(); });
      }
 
-    void handleTranisition()
+    void handleTransition()
     {
         if(SaveScript.AMD.WhichLevel == 2)
         {

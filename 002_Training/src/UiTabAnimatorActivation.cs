@@ -25,26 +25,26 @@ public class UiTabAnimatorActivation : MonoBehaviour
             t3 = TreeCardThree.GetBool("T3");
         }
     }
-    void SetBools(int treeCard, string animParaName, bool truefalse)
+    void SetBools(int treeCard, string animParaName, bool value)
     {
         // A card's flag is set on itself and on every card after it, e.g. card 2 sets T2 on cards
         // two and three.
         if (treeCard == 1)
         {
-            TreeCardOne.SetBool(animParaName, truefalse);
-            TreeCardTwo.SetBool(animParaName, truefalse);
-            TreeCardThree.SetBool(animParaName, truefalse);
+            TreeCardOne.SetBool(animParaName, value);
+            TreeCardTwo.SetBool(animParaName, value);
+            TreeCardThree.SetBool(animParaName, value);
 
 
         }
         else if (treeCard == 2)
         {
-            TreeCardTwo.SetBool(animParaName, truefalse);
-            TreeCardThree.SetBool(animParaName, truefalse);
+            TreeCardTwo.SetBool(animParaName, value);
+            TreeCardThree.SetBool(animParaName, value);
         }
         else
         {
-            TreeCardThree.SetBool(animParaName, truefalse);
+            TreeCardThree.SetBool(animParaName, value);
         }
     }
     public void Activate(int treeCard)

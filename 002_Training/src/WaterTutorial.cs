@@ -143,18 +143,18 @@ public class WaterTutorial : AbstractTutorial
 				mouseDown = false;
 
 				int numRootChildren = 0;
-				bool isRootRight = false;
+				bool pathDrawn = false;
 				// A "Trace Path" object with children means a root path has been drawn.
 				var paths = GameObject.FindGameObjectsWithTag("Trace Path");
 				foreach(var path in paths){
 					if (path.transform.childCount > 0){
-						isRootRight = true;
+						pathDrawn = true;
 						numRootChildren = path.transform.childCount;
 						break;
 					}
 				}
 
-				if (isRootRight)
+				if (pathDrawn)
 				{
 					// More than 0.2 of drag distance left means the path can still be extended, so
 					// only the undo tip is shown.
