@@ -19,7 +19,7 @@ public class FairyNotificationController : MonoBehaviour {
     {
 
         // Read every frame, but only used on the frame of a click.
-        Vector2 mousepoint = (Vector2)(Camera.main.ScreenToWorldPoint(new Vector3(Input.mousePosition.x, Input.mousePosition.y)));
+        Vector2 mousepoint = Camera.main.ScreenToWorldPoint(new Vector3(Input.mousePosition.x, Input.mousePosition.y));
         if (Input.GetMouseButtonDown(0))
         {
             if (GetComponent<Collider2D>().bounds.Contains(mousepoint)) // mouse pos matches up with this collider 

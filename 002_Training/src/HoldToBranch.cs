@@ -49,8 +49,7 @@ public class HoldToBranch : MonoBehaviour {
                 rootc = null;
                 foreach(Collider2D col in colliders)
                 {
-                    GameObject go = col.gameObject;
-                    if (go.tag == "RootCollider" && Vector3.Distance(col.gameObject.transform.position, mousePos) < closestDistance)
+                    if (col.gameObject.tag == "RootCollider" && Vector3.Distance(col.gameObject.transform.position, mousePos) < closestDistance)
                     {
                         rootc = col.gameObject.GetComponent<RootCollider>();
                         closestDistance = Vector3.Distance(col.gameObject.transform.position, mousePos);

@@ -137,8 +137,7 @@ public class LevelEditor : MonoBehaviour
     {
 		if (SelectedObject != null)
 		{
-			mousePosition = Input.mousePosition;
-			mousePosition = Camera.main.ScreenToWorldPoint(mousePosition);
+			mousePosition = Camera.main.ScreenToWorldPoint(Input.mousePosition);
 			mousePosition.z = 0;
 
 			SelectedObject.transform.position = mousePosition;

@@ -30,7 +30,7 @@ public class RadialResource : MonoBehaviour
     void Update()
     {
         // With Max 100, Amount 50 and span 0.5, adds 0.25 to the start; Max must not be 0.
-        float amt = ((float)Amount/(float)Max)*angle;
+        float amt = ((float)Amount/Max)*angle;
         rad.fillAmount = StartPercent + amt;
     }
 }

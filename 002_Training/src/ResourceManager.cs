@@ -258,10 +258,9 @@ public class ResourceManager : MonoBehaviour
     // Returns whether or not the preview path is possible.
     public bool TryPreviewPath(float pathLength)
     {
-        float lengthDiff = pathLength;
         // On failure every unused water is consumed and false is returned. previewDistRemaining is
         // not changed, so the caller has to treat the path as rejected.
-        if (previewDistRemaining == 0 || lengthDiff > previewDistRemaining)
+        if (previewDistRemaining == 0 || pathLength > previewDistRemaining)
         {
             bool used = false;
             for (int i = 0; i < activeWaters.Count; i++)
@@ -285,7 +284,7 @@ public class ResourceManager : MonoBehaviour
             return false;
         }
 
-        previewDistRemaining -= lengthDiff;
+        previewDistRemaining -= pathLength;
         // The gauge rounds up, unlike previewWaterTokensRemaining, so a partly used token still
         // shows. 7 units at 5 per token shows 2.
         WaterIndicator.Tokens = Mathf.CeilToInt(previewDistRemaining / RootGrowthPerToken);

@@ -19,7 +19,7 @@ public class RockFader : MonoBehaviour {
             Color color = spriteRenderer.color;
             // Alpha drops by 0.02 per frame, so the fade takes about 50 frames and its speed
             // depends on frame rate.
-            color.a = Mathf.Clamp(color.a - 0.02f, 0, 1);
+            color.a = Mathf.Clamp(color.a - GameConstants.ROCK_FADE_RATE, 0, 1);
             spriteRenderer.color = color;
             if (color.a < 0.02f)
             {

@@ -13,8 +13,7 @@ public class RootParticle : MonoBehaviour {
         // The jitter is squared on both sides. With SizeJitter 0.2 the scale multiplier ranges
         // from 0.64 to 1.44.
         float sizeMultiplier = Random.Range((1 - sizeJitter) * (1 - sizeJitter), (1 + sizeJitter) * (1 + sizeJitter));
-        Vector3 appliedScale = transform.localScale * sizeMultiplier;  // apply local scale multiplier
-        transform.localScale = appliedScale;
+        transform.localScale *= sizeMultiplier;  // apply local scale multiplier
 
         // select a random color based on the given probabilities
         float rng = Random.Range(0f, 1f);

@@ -77,7 +77,7 @@ public class RootParticleSystem : MonoBehaviour {
 		{
 			foreach (Vector3[] path in particlePaths)
 			{
-                RootParticle particle = (Instantiate(ParticlePrefab) as GameObject).GetComponent<RootParticle>();
+                RootParticle particle = Instantiate(ParticlePrefab).GetComponent<RootParticle>();
                 particle.InitializeParticle(path, MovementSpeed, Colors, SizeJitter, MovementSpeedJitter, ColorProbabilities);
 			}
 			// With FireInterval 0.25 and jitter 0.4 the delay falls between 0.15 s and 0.35 s.

@@ -15,7 +15,7 @@ public class TreeGrowthTrigger : MonoBehaviour
     {
         if (Input.GetMouseButtonDown(0))
         {
-            Vector2 mousepoint = (Vector2)(Camera.main.ScreenToWorldPoint(new Vector3(Input.mousePosition.x, Input.mousePosition.y)));
+            Vector2 mousepoint = Camera.main.ScreenToWorldPoint(new Vector3(Input.mousePosition.x, Input.mousePosition.y));
             // Tests against the collider's bounding box, not its exact shape.
             if (GetComponent<Collider2D>().bounds.Contains(mousepoint)) // mouse pos matches up with this collider 
                 resourceManager.TryIncreaseTier();
