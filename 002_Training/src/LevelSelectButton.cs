@@ -76,7 +76,7 @@ public class LevelSelectButton : MonoBehaviour
             Text numBox = coins.GetChild(i).GetChild(1).GetComponent<Text>();
             // Assumes level is a valid row of LEVEL_GROWTH_TARGETS; the default of 99 must be set
             // in the Inspector.
-            numBox.text = (GameConstants.LEVEL_GROWTH_TARGETS[level,i]).ToString(); ;
+            numBox.text = GameConstants.LEVEL_GROWTH_TARGETS[level,i].ToString();
         }
     }
 
