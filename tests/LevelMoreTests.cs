@@ -277,6 +277,8 @@ public class LevelMoreTests : GameTest
         Assert.True(win.gameObject.activeSelf);
         Assert.Equal(3, win.MedalAnimator.GetInteger("goal"));
         Assert.All(win.Faeries, f => Assert.True(f.activeSelf));
+        Run("tap 0 10.3", "wait 2"); // the grown tree's colliders are off and take no tap
+        Assert.Equal(3, gh.currTierIndex);
     }
 
     [Fact]

@@ -10,7 +10,8 @@ namespace UnityEngine
     {
         public Vector2 offset { get; set; }
         internal abstract Vector2[] Shape(out float r);
-        public Bounds bounds => Box(Shape(out float r), r, transform.position.z);
+        // As in the engine, a disabled collider or one on an inactive object has an empty box.
+        public Bounds bounds => enabled && gameObject.activeInHierarchy ? Box(Shape(out float r), r, transform.position.z) : default;
         internal static Bounds Box(Vector2[] p, float r, float z)
         {
             float x0 = p.Min(v => v.x) - r, x1 = p.Max(v => v.x) + r, y0 = p.Min(v => v.y) - r, y1 = p.Max(v => v.y) + r;
